@@ -15,7 +15,10 @@ namespace Host
             GameObject go = new GameObject(name);
             go.SetActive(false);
             if (parent != null)
+            {
                 go.transform.parent = parent;
+                go.transform.localPosition = Vector3.zero;
+            }
             foreach (Type type in components)
                 go.AddComponent(type);
             if (parent != null)
@@ -64,8 +67,13 @@ namespace Host
 
         public static void Camera()
         {
+            Camera(new Vector3(0f, 0f, -10f));
+        }
+
+        public static void Camera(Vector3 position)
+        {
             GameObject camera = Object("Main Camera", null, typeof(Camera));
-            camera.transform.position = new Vector3(0f, 0f, -10f);
+            camera.transform.position = position;
             camera.SetActive(true);
         }
     }

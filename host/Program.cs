@@ -13,6 +13,11 @@ namespace Host
     {
         public static int Main()
         {
+            foreach (string flag in (Environment.GetEnvironmentVariable("GAME_DEBUG") ?? string.Empty).Split(','))
+            {
+                if (flag.Trim().Length > 0)
+                    DebugManager.Set(flag.Trim(), true);
+            }
             Scenes.Register();
             Boot.Start();
 
@@ -130,7 +135,7 @@ namespace Host
                 Engine.Output(string.Format(CultureInfo.InvariantCulture, "  {0} \"{1}\" at {2:0},{3:0} size {4:0}x{5:0}{6}{7}",
                     draw.Kind, (draw.Text ?? string.Empty).Replace("\n", "\\n").Replace("\r", string.Empty),
                     draw.Rect.x, draw.Rect.y, draw.Rect.width, draw.Rect.height,
-                    draw.Image != null ? " image " + draw.Image : string.Empty, draw.Style != null ? " style " + draw.Style : string.Empty));
+                    draw.Image != null ? " image " + draw.Image : string.Empty, !string.IsNullOrEmpty(draw.Style) ? " style " + draw.Style : string.Empty));
             }
             foreach (TextMesh mesh in TextMeshes())
             {
@@ -139,6 +144,13 @@ namespace Host
             }
             foreach (GameObject go in Engine.LiveObjects())
             {
+                Renderer renderer = go.activeInHierarchy && go.GetComponent<TextMesh>() == null ? go.GetComponent<Renderer>() : null;
+                if (renderer != null && renderer.enabled)
+                {
+                    Vector2 position = Engine.WorldToGui(go.transform.position);
+                    Engine.Output(string.Format(CultureInfo.InvariantCulture, "  {0} \"{1}\" at {2:0},{3:0}",
+                        renderer is SpriteRenderer ? "sprite" : "mesh", go.name, position.x, position.y));
+                }
                 GUIText text = go.activeInHierarchy ? go.GetComponent<GUIText>() : null;
                 if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
                     Engine.Output(string.Format(CultureInfo.InvariantCulture, "  guitext \"{0}\" at {1:0},{2:0}", text.text.Replace("\n", "\\n"),

@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using StandIn;
 using Xunit;
 
@@ -12,6 +14,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected readonly List<string> Lines = new List<string>();
+    protected GameServer.Server Server;
     protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
     static GameTest()
@@ -24,20 +27,42 @@ public abstract class GameTest : IDisposable
         Engine.Output = Lines.Add;
         Engine.GameServer = null;
         Engine.Reset(DataPath, 1);
-        MainLogic.TutorialMode = false;
-        MainLogic.ChallengeData = null;
-        MainLogic.ShowSaveMe = false;
-        TutorialManager.Step = 0;
-        ConstantManager.GOD_MODE = false;
-        UserManager.NewGame = false;
     }
 
-    // Starts the game (or starts it again on the same PlayerPrefs) and lets the first scene settle.
+    // Starts the game, or starts it again on the same PlayerPrefs, as a new process would: the
+    // game's static state back to its initial values. Then lets the first scene settle.
     protected void Start()
     {
+        foreach (Type type in typeof(MainLogic).Assembly.GetTypes())
+        {
+            if (type.IsGenericTypeDefinition)
+                continue;
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly)
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+            if (type.TypeInitializer != null)
+            {
+                // Reflection runs a type initializer only once; a call from IL runs it again.
+                DynamicMethod initializer = new DynamicMethod("Init", null, Type.EmptyTypes, type.Module, true);
+                ILGenerator il = initializer.GetILGenerator();
+                il.Emit(OpCodes.Call, type.TypeInitializer);
+                il.Emit(OpCodes.Ret);
+                initializer.Invoke(null, null);
+            }
+        }
+
         Engine.Reset(DataPath, 1);
         Host.Boot.Start();
         Engine.Step(60);
+    }
+
+    // Starts the game server stand-in on a free port and points the game at it.
+    protected void Online()
+    {
+        Server = GameServer.Server.Start(GameServer.Server.FreePort());
+        Engine.GameServer = Server.Url;
     }
 
     protected void Run(params string[] commands)
@@ -54,6 +79,8 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Engine.Output = Console.WriteLine;
+        if (Server != null)
+            Server.Dispose();
         if (Directory.Exists(DataPath))
             Directory.Delete(DataPath, true);
     }

@@ -427,7 +427,9 @@ namespace StandIn
             return null;
         }
 
-        static void Report(Exception e) => Output("exception: " + e);
+        // Like Unity's console: the exception and the frame of the script that threw it.
+        internal static void Report(Exception e) =>
+            Output("exception: " + e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? "").Split('\n')[0].Trim());
 
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {

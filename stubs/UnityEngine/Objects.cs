@@ -301,6 +301,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Engine.Output("error: " + Text(message));
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception e) => Engine.Output("exception: " + e);
+        public static void LogException(Exception e) => Engine.Report(e);
     }
 }
