@@ -34,6 +34,32 @@ namespace Host
             screen.gameObject.SetActive(true);
         }
 
+        private static void EndGameScreen()
+        {
+            Build.Camera();
+            EndGameScreen screen = Build.Fill(Build.Object<EndGameScreen>("EndGameScreen"));
+            screen.TauntText.transform.position = new Vector3(0.5f, 0.72f, 0f);
+            screen.ScoreText.transform.position = new Vector3(0.5f, 0.55f, 0f);
+            screen.gameObject.SetActive(true);
+        }
+
+        private static void SettingsScreen()
+        {
+            Build.Camera();
+            Build.Object<SettingsScreen>("SettingsScreen").gameObject.SetActive(true);
+        }
+
+        private static void QuitScreen()
+        {
+            Build.Object<QuitScreen>("QuitScreen").gameObject.SetActive(true);
+        }
+
+        private static void AllTextsScreen()
+        {
+            Build.Camera();
+            Build.Fill(Build.Object<AllTextsScreen>("AllTextsScreen")).gameObject.SetActive(true);
+        }
+
         // The drum turns about the x axis through the origin; rows spawn behind it, pass over the
         // top and reach the ball, which stands 120 degrees round from the spawn point.
         private static void InfiniteLevel()

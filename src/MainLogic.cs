@@ -14,7 +14,7 @@ public class MainLogic : BaseScreen {
     public static bool Reset = true;
 
 	//Level
-	public static bool TutorialMode = true;
+	public static bool TutorialMode = false;
 
     public static float CurrentHeight = 0;
     public static float MaxHeight = 0;

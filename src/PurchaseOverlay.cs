@@ -296,5 +296,6 @@ public class PurchaseOverlay : BaseOverlay
 	public void OnLevelWasLoaded(int level)
 	{
 		m_bQuitButton = !MainLogic.TutorialMode;
+		m_strTitle = ScreenManager.GetInstance().GetScreenLabel();
 	}
 }
