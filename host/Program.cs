@@ -77,18 +77,17 @@ namespace Host
             Engine.Step(1);
         }
 
-        // Taps the centre of what the last frame drew with that text: an IMGUI button or label, an
-        // image-only button with that style name, or the TextMesh nearest the screen's centre.
+        // Taps the centre of what the last frame drew with that text: an IMGUI button (first) or
+        // label, an image-only button with that style name, or the TextMesh nearest the centre.
         private static void Press(string text)
         {
-            foreach (GuiDraw draw in Engine.Drawn)
-            {
-                if (draw.Kind != "texture" && draw.Color.a > 0f
+            GuiDraw drawn = Engine.Drawn.Where(draw => draw.Kind != "texture" && draw.Color.a > 0f
                     && ((draw.Text ?? string.Empty).Trim() == text || (draw.Kind == "button" && string.IsNullOrEmpty(draw.Text) && draw.Style == text)))
-                {
-                    Tap(draw.Rect.center.x, draw.Rect.center.y);
-                    return;
-                }
+                .OrderBy(draw => draw.Kind == "button" ? 0 : 1).FirstOrDefault();
+            if (drawn != null)
+            {
+                Tap(drawn.Rect.center.x, drawn.Rect.center.y);
+                return;
             }
 
             Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);

@@ -65,6 +65,23 @@ public abstract class GameTest : IDisposable
         Engine.GameServer = Server.Url;
     }
 
+    // Starts the game with the tutorial played, presses Play and lets the endless run begin.
+    protected void StartEndlessRun()
+    {
+        UnityEngine.PlayerPrefs.SetInt("PLAYED_TUTORIAL", 1);
+        UnityEngine.PlayerPrefs.Save();
+        Start();
+        Run("press Play", "wait 60");
+    }
+
+    // Sends a row with that element in the ball's lane (the middle one); it reaches the ball in
+    // about 40 frames.
+    protected static void SendToBall(LevelElement.ElementType type)
+    {
+        TutorialManager.GetInstance().CurrentLevelGenerator.AddElements(
+            new[] { LevelElement.ElementType.None, type, LevelElement.ElementType.None }, -100f);
+    }
+
     protected void Run(params string[] commands)
     {
         foreach (string command in commands)

@@ -8,14 +8,6 @@ public class PlayTests : GameTest
         return MainLogic.PoopyObject.transform.position.x;
     }
 
-    private void StartEndlessRun()
-    {
-        PlayerPrefs.SetInt("PLAYED_TUTORIAL", 1);
-        PlayerPrefs.Save();
-        Start();
-        Run("press Play", "wait 60");
-    }
-
     [Fact]
     public void TheTutorialRefusesAWrongLaneWhileItWaitsAndGoesOnAfterTheRightOne()
     {
@@ -42,8 +34,7 @@ public class PlayTests : GameTest
     public void ACoinInTheBallsLaneAddsCoinValue()
     {
         StartEndlessRun();
-        TutorialManager.GetInstance().CurrentLevelGenerator.AddElements(
-            new[] { LevelElement.ElementType.None, LevelElement.ElementType.Coin, LevelElement.ElementType.None }, -100f);
+        SendToBall(LevelElement.ElementType.Coin);
         Run("wait 60");
 
         Assert.Equal(ConstantManager.COIN_VALUE, UserManager.GetCoins());
@@ -54,8 +45,7 @@ public class PlayTests : GameTest
     public void AnObstacleEndsTheRunInTheGameOverPopup()
     {
         StartEndlessRun();
-        TutorialManager.GetInstance().CurrentLevelGenerator.AddElements(
-            new[] { LevelElement.ElementType.None, LevelElement.ElementType.Obstacle, LevelElement.ElementType.None }, -100f);
+        SendToBall(LevelElement.ElementType.Obstacle);
         Run("wait 60");
         Assert.Equal("Ouch!", MainLogic.PoopyObject.GetComponent<Poopy>().Message.GetComponent<TextMesh>().text);
 

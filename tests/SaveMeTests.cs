@@ -1,0 +1,76 @@
+using UnityEngine;
+using Xunit;
+
+public class SaveMeTests : GameTest
+{
+    private void CrashWithCoins(int coins)
+    {
+        PlayerPrefs.SetInt("COINS", coins);
+        StartEndlessRun();
+        SendToBall(LevelElement.ElementType.Obstacle);
+        Run("wait 180");
+        Assert.NotEmpty(Drawn("label", "Game over"));
+    }
+
+    [Fact]
+    public void SaveMeTakesItsCoinsAndTheRunGoesOn()
+    {
+        CrashWithCoins(1000);
+        Run("press 750", "wait 60");
+
+        Assert.Equal(1000 - ConstantManager.COINS_SAVEME, UserManager.GetCoins());
+        Assert.False(PopupManager.IsShowing());
+        Assert.False(MainLogic.PoopyObject.GetComponent<Poopy>().IsDying());
+        Assert.Equal(1, AchievementManager.GetInstance().Get("SAVE_ME"));
+
+        SendToBall(LevelElement.ElementType.Obstacle);
+        Run("wait 60");
+        Assert.False(PopupManager.IsShowing());
+    }
+
+    [Fact]
+    public void WithoutEnoughCoinsThePopupOffersTheStoreAndTheRunComesBackToGameOver()
+    {
+        CrashWithCoins(10);
+        Run("press 750", "wait 60");
+        Assert.NotEmpty(Drawn("label", "You don't have enough coins."));
+        Assert.Equal(10, UserManager.GetCoins());
+
+        Run("press GET COINS", "wait 60");
+        Assert.Equal("CoinCarousel", Application.loadedLevelName);
+
+        Run("key Escape", "wait 60");
+        Assert.Equal("InfiniteLevel", Application.loadedLevelName);
+        Assert.NotEmpty(Drawn("label", "Game over"));
+    }
+
+    [Fact]
+    public void CheckCanBuyWithPopupAnswersWhetherTheCoinsCoverThePrice()
+    {
+        PlayerPrefs.SetInt("COINS", 100);
+        PlayerPrefs.Save();
+        Start();
+        bool no = false;
+
+        Assert.True(UserManager.CheckCanBuyWithPopup(100, null, null, true));
+        Assert.False(PopupManager.IsShowing());
+
+        Assert.False(UserManager.CheckCanBuyWithPopup(101, delegate { no = true; }, null, true));
+        Run("wait 60", "press NO", "wait 60");
+        Assert.True(no);
+    }
+
+    [Fact]
+    public void NoEndsTheRunOnTheEndScreenWithTheLevelReached()
+    {
+        CrashWithCoins(0);
+        Run("press NO", "wait 60", "show");
+
+        Assert.Contains("scene EndGameScreen", Lines);
+        Assert.Contains("  guitext \"LEVEL " + LevelGenerator.Score + " / 25\" at 240,360", Lines);
+        Assert.NotEmpty(Drawn("button", "Try again"));
+        Assert.NotEmpty(Drawn("button", "Rate"));
+        Assert.NotEmpty(Drawn("button", "More games"));
+        Assert.True(UserManager.LastTaunt.Text.Length > 0);
+    }
+}
