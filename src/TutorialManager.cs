@@ -168,6 +168,7 @@ public class TutorialManager : MonoBehaviour
 		m_style.fontSize = TextManager.ResizeText(40);
 
 		m_bTutorialStarted = true;
+		Step = 0;
 		DoAction();
 	}
 

@@ -74,12 +74,10 @@ public abstract class GameTest : IDisposable
         Run("press Play", "wait 60");
     }
 
-    // Sends a row with that element in the ball's lane (the middle one); it reaches the ball in
-    // about 40 frames.
-    protected static void SendToBall(LevelElement.ElementType type)
+    // Sends a row of that element in every lane; it reaches the ball in about 40 frames.
+    protected static void SendRow(LevelElement.ElementType type)
     {
-        TutorialManager.GetInstance().CurrentLevelGenerator.AddElements(
-            new[] { LevelElement.ElementType.None, type, LevelElement.ElementType.None }, -100f);
+        TutorialManager.GetInstance().CurrentLevelGenerator.AddElements(new[] { type, type, type }, -100f);
     }
 
     protected void Run(params string[] commands)

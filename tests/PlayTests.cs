@@ -34,7 +34,7 @@ public class PlayTests : GameTest
     public void ACoinInTheBallsLaneAddsCoinValue()
     {
         StartEndlessRun();
-        SendToBall(LevelElement.ElementType.Coin);
+        SendRow(LevelElement.ElementType.Coin);
         Run("wait 60");
 
         Assert.Equal(ConstantManager.COIN_VALUE, UserManager.GetCoins());
@@ -45,7 +45,7 @@ public class PlayTests : GameTest
     public void AnObstacleEndsTheRunInTheGameOverPopup()
     {
         StartEndlessRun();
-        SendToBall(LevelElement.ElementType.Obstacle);
+        SendRow(LevelElement.ElementType.Obstacle);
         Run("wait 60");
         Assert.Equal("Ouch!", MainLogic.PoopyObject.GetComponent<Poopy>().Message.GetComponent<TextMesh>().text);
 

@@ -7,7 +7,7 @@ public class SaveMeTests : GameTest
     {
         PlayerPrefs.SetInt("COINS", coins);
         StartEndlessRun();
-        SendToBall(LevelElement.ElementType.Obstacle);
+        SendRow(LevelElement.ElementType.Obstacle);
         Run("wait 180");
         Assert.NotEmpty(Drawn("label", "Game over"));
     }
@@ -23,7 +23,7 @@ public class SaveMeTests : GameTest
         Assert.False(MainLogic.PoopyObject.GetComponent<Poopy>().IsDying());
         Assert.Equal(1, AchievementManager.GetInstance().Get("SAVE_ME"));
 
-        SendToBall(LevelElement.ElementType.Obstacle);
+        SendRow(LevelElement.ElementType.Obstacle);
         Run("wait 60");
         Assert.False(PopupManager.IsShowing());
     }
