@@ -75,6 +75,7 @@ public class MultiplayerManager : MonoBehaviour {
 	public void TriggerGetScore(bool multiplayer, string time) {
 		m_bMultiplayer = multiplayer;
 		m_strTime = time;
+		m_bRetrievalDone = false;
 		
 		string strUrl = "https://swipey.alneno.example/config/dodger/getscore20.php?" + "id="
 			+ PlayerPrefs.GetString("UNIQUE_ID") + "&multiplayer=" + m_bMultiplayer
