@@ -71,6 +71,9 @@ public class PurchaseManager : MonoBehaviour, ISingletonManager {
 		if(!ConnectionManager.HasConnection()) {
 			InitPurchaseOffers();
 		}
+		else {
+			SmartIAP.Instance().Init(InitPurchaseOffers, CompletePurchaseOffer);
+		}
 	}
 	
 	public void Init9AppsOffers() {

@@ -58,10 +58,11 @@ public abstract class GameTest : IDisposable
         Engine.Step(60);
     }
 
-    // Starts the game server stand-in on a free port and points the game at it.
-    protected void Online()
+    // Starts the game server stand-in on a free port, with its data files or the given data, and
+    // points the game at it.
+    protected void Online(GameServer.GameData data = null)
     {
-        Server = GameServer.Server.Start(GameServer.Server.FreePort());
+        Server = GameServer.Server.Start(GameServer.Server.FreePort(), data ?? GameServer.GameData.Load());
         Engine.GameServer = Server.Url;
     }
 
