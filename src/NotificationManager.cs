@@ -35,6 +35,7 @@ public class NotificationManager : MonoBehaviour, ISingletonManager {
 		if(instance == null) {
 			instance = this;
 			DontDestroyOnLoad(this);
+			PushService.Init(AppKey, AndroidKey, HandleNotification);
 		} else {
 			DestroyImmediate(this);
 		}
@@ -185,6 +186,7 @@ public class NotificationManager : MonoBehaviour, ISingletonManager {
 		}
 		
 		UserManager.AddCoins(m_nCoinReward);
+		m_nCoinReward = 0;
 	}
 	
 	private static void DebugNotifications() {

@@ -28,6 +28,8 @@ public static class PushService
 			if (data.TryGetValue("message", out object m)) message = (string)m;
 		}
 		Engine.Output("push: delivered");
-		if (handler != null) handler(message, data, true);
+		// The plug-in calls the game on Unity's loop, which logs what the handler throws.
+		try { if (handler != null) handler(message, data, true); }
+		catch (System.Exception e) { UnityEngine.Debug.LogException(e); }
 	}
 }

@@ -535,7 +535,7 @@ namespace UnityEngine
         public static string loadedLevelName { get; internal set; } = "";
         public static int loadedLevel { get; internal set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static string persistentDataPath => StandIn.Engine.DataPath;
+        public static string persistentDataPath => Directory.CreateDirectory(StandIn.Engine.DataPath).FullName;
         public static NetworkReachability internetReachability =>
             string.IsNullOrEmpty(StandIn.Engine.GameServer) ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void LoadLevel(string name) => StandIn.Engine.pendingLevel = name;
