@@ -47,8 +47,14 @@ namespace Host
                     Swipe(argument);
                     break;
                 case "key":
-                    Engine.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), argument));
-                    Engine.Step(1);
+                    KeyCode key;
+                    if (Enum.TryParse(argument, out key))
+                    {
+                        Engine.KeyDown(key);
+                        Engine.Step(1);
+                    }
+                    else
+                        Engine.Output("key: no key " + argument + " (the game reads Escape, Return, Y and N)");
                     break;
                 case "load":
                     ScreenManager.GetInstance().Go(argument);
@@ -77,10 +83,13 @@ namespace Host
             Engine.Step(1);
         }
 
-        // Taps the centre of what the last frame drew with that text: an IMGUI button (first) or
-        // label, an image-only button with that style name, or the TextMesh nearest the centre.
+        // Taps the centre of what the last frame drew with that text (or, when nothing shows it, with
+        // the text of that localization key): an IMGUI button (first) or label, an image-only button
+        // with that style name, or the TextMesh nearest the centre.
         private static void Press(string text)
         {
+            if (!Engine.Drawn.Any(draw => (draw.Text ?? string.Empty).Trim() == text) && !TextMeshes().Any(mesh => mesh.text.Trim() == text))
+                text = text.L();
             GuiDraw drawn = Engine.Drawn.Where(draw => draw.Kind != "texture" && draw.Color.a > 0f
                     && ((draw.Text ?? string.Empty).Trim() == text || (draw.Kind == "button" && string.IsNullOrEmpty(draw.Text) && draw.Style == text)))
                 .OrderBy(draw => draw.Kind == "button" ? 0 : 1).FirstOrDefault();

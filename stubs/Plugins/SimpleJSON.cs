@@ -47,8 +47,6 @@ namespace SimpleJSON
 		}
 
 		public virtual JSONArray AsArray => this as JSONArray ?? new JSONArray(null);
-
-		public override string ToString() => node == null ? "" : node.ToJsonString();
 	}
 
 	public class JSONArray : JSONNode, IEnumerable

@@ -9,7 +9,7 @@ namespace UnityEngine
         public AndroidJavaException(string message) : base(message) { }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         const string Player = "com.unity3d.player.UnityPlayer", Alarm = "com.example.googleplayplugin.Alarm";
         internal readonly string kind;
@@ -37,8 +37,6 @@ namespace UnityEngine
             throw Missing(methodName);
         }
 
-        public void CallStatic(string methodName, params object[] args) => throw Missing(methodName);
-
         public void Call(string methodName, params object[] args)
         {
             if (kind == "alarm" && methodName == "CancelAlarm" && args.Length == 1) { Engine.Output("alarm: cancelled"); return; }
@@ -49,9 +47,6 @@ namespace UnityEngine
             }
             throw Missing(methodName);
         }
-
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) => throw Missing(methodName);
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -8,10 +8,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public float depth { get; set; }
 
         public static Camera main
         {
@@ -59,7 +57,7 @@ namespace UnityEngine
         internal static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
     }
 
-    public class Collider2D : Behaviour { public bool isTrigger { get; set; } }
+    public class Collider2D : Behaviour { }
 
     public class BoxCollider2D : Collider2D
     {
@@ -70,13 +68,10 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics2D
     {
-        public static RaycastHit2D GetRayIntersection(Ray ray) => GetRayIntersection(ray, Mathf.Infinity);
         public static RaycastHit2D GetRayIntersection(Ray ray, float distance)
         {
             BoxCollider2D best = null;
@@ -94,7 +89,7 @@ namespace UnityEngine
                     if (o.x >= cx - hw && o.x <= cx + hw && o.y >= cy - hh && o.y <= cy + hh && p.z < bestZ) { best = b; bestZ = p.z; }
                 }
             }
-            return new RaycastHit2D { collider = best, point = best == null ? Vector2.zero : (Vector2)ray.origin };
+            return new RaycastHit2D { collider = best };
         }
     }
 
@@ -104,7 +99,6 @@ namespace UnityEngine
         bool owns;
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public Material sharedMaterial { get => shared; set { shared = value; owns = false; } }
         public Material material
         {
             get
@@ -225,25 +219,19 @@ namespace UnityEngine
     {
         public Rect rect { get; private set; }
         public Texture2D texture { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-        public override string name { get => texture?.name ?? base.name; set => base.name = value; }
-        public Bounds bounds => new Bounds(new Vector3((0.5f - pivot.x) * rect.width / pixelsPerUnit, (0.5f - pivot.y) * rect.height / pixelsPerUnit, 0),
-                                           new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+            new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
     }
 
     public class TextMesh : Component
     {
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
-        public int fontSize { get; set; }
         public float characterSize { get; set; } = 1f;
         public TextAlignment alignment { get; set; }
         public TextAnchor anchor { get; set; }
-        public Font font { get; set; }
     }
 
     public class GUIElement : Behaviour { }
@@ -254,8 +242,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public int fontSize { get; set; }
         public TextAnchor anchor { get; set; }
-        public TextAlignment alignment { get; set; }
-        public Font font { get; set; }
     }
 
     public class GUITexture : GUIElement
@@ -268,12 +254,10 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
     }
 
     public class AudioClip : Object
     {
-        public AudioClip() { }
         internal AudioClip(string name) { this.name = name; }
     }
 
@@ -281,17 +265,12 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
         public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
         public void Play()
         {
-            isPlaying = clip != null;
             if (clip != null && !mute) Engine.Output("sound: " + clip.name);
         }
-        public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) { if (clip != null && !mute) Engine.Output("sound: " + clip.name); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) => PlayOneShot(clip);
     }
 
     public static class Handheld
@@ -301,7 +280,6 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() { }
         internal TextAsset(string name, byte[] data) { this.name = name; bytes = data; }
         public byte[] bytes { get; private set; } = new byte[0];
         public string text => System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');

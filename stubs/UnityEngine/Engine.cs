@@ -12,8 +12,7 @@ namespace StandIn
 {
     public class GuiDraw
     {
-        public string Kind; public Rect Rect; public string Text; public string Image; public string Style; public int Depth; public Color Color;
-        public override string ToString() => Kind + " " + Rect + " text=" + Text + " image=" + Image + " style=" + Style + " depth=" + Depth;
+        public string Kind; public Rect Rect; public string Text; public string Image; public string Style; public Color Color;
     }
 
     public static class Engine
@@ -66,7 +65,7 @@ namespace StandIn
             objects.Clear(); behaviours.Clear(); pendingDestroy.Clear(); pendingLevel = null;
             coroutines.Clear(); invokes.Clear(); inputQueue.Clear(); lastMouse = lastKey = lastTouch = -1;
             UnityEngine.Input.Begin(null, null, new List<KeyCode>(), new List<UnityEngine.Touch>());
-            UnityEngine.Input.held = false; UnityEngine.Input.mouse = Vector3.zero;
+            UnityEngine.Input.mouse = Vector3.zero;
             frameDraws = new List<GuiDraw>(); drawn = new List<GuiDraw>(); guiClick = null; overlapping.Clear();
             Time.frameCount = 0; Time.time = Time.deltaTime = Time.smoothDeltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0f;
             Time.timeScale = 1f;
@@ -89,7 +88,7 @@ namespace StandIn
         public static void MouseUp(float x, float y) => Slot(ref lastMouse).up = new Vector2(x, y);
         public static void KeyDown(KeyCode key) => Slot(ref lastKey).keys.Add(key);
         public static void Touch(float x, float y, float dx, float dy, TouchPhase phase) =>
-            Slot(ref lastTouch).touches.Add(new UnityEngine.Touch(0, new Vector2(x, y), new Vector2(dx, dy), phase));
+            Slot(ref lastTouch).touches.Add(new UnityEngine.Touch(new Vector2(x, y), new Vector2(dx, dy), phase));
         // Each kind of input takes the frame after the previous event of its kind, so a down and an up fall in two frames.
         static FrameInput Slot(ref int last)
         {
@@ -471,33 +470,27 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Ended = 3 }
 
     public struct Touch
     {
-        internal Touch(int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase)
+        internal Touch(Vector2 position, Vector2 deltaPosition, TouchPhase phase)
         {
-            this.fingerId = fingerId; this.position = position; this.deltaPosition = deltaPosition; this.phase = phase;
+            this.position = position; this.deltaPosition = deltaPosition; this.phase = phase;
         }
-        public int fingerId { get; }
         public Vector2 position { get; }
         public Vector2 deltaPosition { get; }
         public TouchPhase phase { get; }
-        public float deltaTime => 1f / 60f;
-        public int tapCount => 1;
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319, Mouse0 = 323
+        Return = 13, Escape = 27, N = 110, Y = 121
     }
 
     public static class Input
     {
-        internal static bool down, up, held;
+        internal static bool down, up;
         internal static Vector3 mouse;
         static List<KeyCode> keys = new List<KeyCode>();
         static Touch[] touchList = new Touch[0];
@@ -505,8 +498,8 @@ namespace UnityEngine
         internal static void Begin(Vector2? d, Vector2? u, List<KeyCode> k, List<Touch> t)
         {
             down = d != null; up = u != null;
-            if (down) { held = true; mouse = new Vector3(d.Value.x, Screen.height - d.Value.y, 0); }
-            if (up) { held = false; mouse = new Vector3(u.Value.x, Screen.height - u.Value.y, 0); }
+            if (down) { mouse = new Vector3(d.Value.x, Screen.height - d.Value.y, 0); }
+            if (up) { mouse = new Vector3(u.Value.x, Screen.height - u.Value.y, 0); }
             keys = k;
             touchList = t.ToArray();
         }
@@ -514,12 +507,10 @@ namespace UnityEngine
         public static Vector3 mousePosition => mouse;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && (held || down);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static int touchCount => touchList.Length;
         public static Touch[] touches => (Touch[])touchList.Clone();
-        public static Touch GetTouch(int index) => touchList[index];
     }
 
     public static class Screen
@@ -528,7 +519,7 @@ namespace UnityEngine
         public static int height => 800;
     }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -539,8 +530,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability =>
             string.IsNullOrEmpty(StandIn.Engine.GameServer) ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void LoadLevel(string name) => StandIn.Engine.pendingLevel = name;
-        public static void LoadLevel(int index) =>
-            LoadLevel(index >= 0 && index < StandIn.Engine.SceneNames.Count ? StandIn.Engine.SceneNames[index] : "#" + index);
         public static void Quit() => StandIn.Engine.QuitRequested = true;
         public static void OpenURL(string url) => StandIn.Engine.Output("OpenURL: " + url);
     }

@@ -4,10 +4,9 @@ using StandIn;
 
 namespace UnityEngine
 {
-    public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
-    public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
-    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum ScaleMode { StretchToFill = 0 }
+    public enum TextAlignment { Center = 1 }
+    public enum TextAnchor { UpperCenter = 1, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5 }
 
     public class GUI
     {
@@ -17,14 +16,13 @@ namespace UnityEngine
         public static GUISkin skin { get => current ?? DefaultSkin; set => current = value; }
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
         public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static bool enabled { get; set; } = true;
 
         internal static void ResetState()
         {
-            color = backgroundColor = contentColor = Color.white;
+            color = backgroundColor = Color.white;
             depth = 0;
             matrix = Matrix4x4.identity;
             current = null;
@@ -32,18 +30,11 @@ namespace UnityEngine
         }
 
         static void Record(string kind, Rect r, string text, Texture image, GUIStyle style) =>
-            Engine.frameDraws.Add(new GuiDraw { Kind = kind, Rect = r, Text = text, Image = image?.name, Style = style?.name, Depth = depth, Color = color });
+            Engine.frameDraws.Add(new GuiDraw { Kind = kind, Rect = r, Text = text, Image = image?.name, Style = style?.name, Color = color });
 
-        public static void Label(Rect position, string text) => Label(position, text, skin.label);
-        public static void Label(Rect position, Texture image) => Label(position, image, skin.label);
-        public static void Label(Rect position, GUIContent content) => Label(position, content, skin.label);
         public static void Label(Rect position, string text, GUIStyle style) => Record("label", position, text, null, style);
-        public static void Label(Rect position, Texture image, GUIStyle style) => Record("label", position, null, image, style);
         public static void Label(Rect position, GUIContent content, GUIStyle style) => Record("label", position, content?.text, content?.image, style);
 
-        public static bool Button(Rect position, string text) => Button(position, new GUIContent(text), skin.button);
-        public static bool Button(Rect position, Texture image) => Button(position, new GUIContent(image), skin.button);
-        public static bool Button(Rect position, GUIContent content) => Button(position, content, skin.button);
         public static bool Button(Rect position, string text, GUIStyle style) => Button(position, new GUIContent(text), style);
         public static bool Button(Rect position, Texture image, GUIStyle style) => Button(position, new GUIContent(image), style);
         public static bool Button(Rect position, GUIContent content, GUIStyle style)
@@ -59,7 +50,6 @@ namespace UnityEngine
 
         public static void DrawTexture(Rect position, Texture image) => Record("texture", position, null, image, null);
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) => DrawTexture(position, image);
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) => DrawTexture(position, image);
     }
 
     public class GUIUtility
@@ -75,30 +65,21 @@ namespace UnityEngine
     {
         public string text = "";
         public Texture image;
-        public string tooltip = "";
-        public GUIContent() { }
         public GUIContent(string text) { this.text = text; }
         public GUIContent(Texture image) { this.image = image; }
         public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-        public GUIContent(GUIContent src) { text = src.text; image = src.image; tooltip = src.tooltip; }
-        public static GUIContent none => new GUIContent("");
     }
 
     public class RectOffset
     {
         public int left, right, top, bottom;
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal => left + right;
-        public int vertical => top + bottom;
-        internal RectOffset Copy() => new RectOffset(left, right, top, bottom);
     }
 
     public class GUIStyleState
     {
         public Color textColor = Color.black;
         public Texture2D background;
-        internal GUIStyleState Copy() => new GUIStyleState { textColor = textColor, background = background };
     }
 
     public class GUIStyle
@@ -106,30 +87,17 @@ namespace UnityEngine
         public string name = "";
         public Font font;
         public int fontSize;
-        public FontStyle fontStyle;
         public TextAnchor alignment;
-        public bool wordWrap, richText = true;
+        public bool wordWrap;
         public Vector2 contentOffset;
-        public float fixedWidth, fixedHeight;
-        public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState();
-        public RectOffset border = new RectOffset(), padding = new RectOffset(), margin = new RectOffset(), overflow = new RectOffset();
+        public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState();
+        public RectOffset border = new RectOffset(), padding = new RectOffset();
 
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other)
-        {
-            name = other.name; font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
-            wordWrap = other.wordWrap; richText = other.richText; contentOffset = other.contentOffset;
-            fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
-            normal = other.normal.Copy(); hover = other.hover.Copy(); active = other.active.Copy(); focused = other.focused.Copy();
-            border = other.border.Copy(); padding = other.padding.Copy(); margin = other.margin.Copy(); overflow = other.overflow.Copy();
-        }
-        public static GUIStyle none => new GUIStyle();
-        public override string ToString() => "GUIStyle '" + name + "'";
     }
 
     public class GUISkin : ScriptableObject
     {
-        public Font font;
         public GUIStyle label = new GUIStyle { name = "label" };
         public GUIStyle button = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
         public GUIStyle box = new GUIStyle { name = "box" };
@@ -156,7 +124,6 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
     }
 }

@@ -8,7 +8,7 @@ using StandIn;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient http = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task task;
@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             string server = Engine.GameServer;
             if (string.IsNullOrEmpty(server)) { err = "not reachable"; return; }
             Uri target;
@@ -39,16 +38,12 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; }
         public bool isDone => task == null || task.IsCompleted;
         public byte[] bytes => isDone ? data : new byte[0];
         public string text => isDone ? Encoding.UTF8.GetString(data) : "";
         public string error => isDone ? err : null;
-        public float progress => isDone ? 1f : 0f;
         internal void Wait() => task?.Wait(TimeSpan.FromSeconds(30));
-        public void Dispose() { }
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-        public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
     }
 }

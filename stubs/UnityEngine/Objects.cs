@@ -14,8 +14,6 @@ namespace UnityEngine
         string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
-        public override string ToString() => name + " (" + GetType().Name + ")";
         public override int GetHashCode() => id;
         public override bool Equals(object o) => o == null ? destroyed : o is Object x && this == x;
 
@@ -26,7 +24,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
 
         public static Object Instantiate(Object original) => Engine.Instantiate(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, position, rotation);
@@ -103,19 +100,6 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() where T : Component => components.FindAll(c => c is T).ConvertAll(c => (T)c).ToArray();
-        public T[] GetComponentsInChildren<T>() where T : Component => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-        {
-            var list = new List<T>();
-            Collect(this, list, includeInactive, true);
-            return list.ToArray();
-        }
-        static void Collect<T>(GameObject g, List<T> list, bool inactive, bool top) where T : Component
-        {
-            if (!top && !inactive && !g.self) return;
-            foreach (var c in g.components) if (c is T t) list.Add(t);
-            foreach (var k in g.tr.kids) Collect(k.go, list, inactive, false);
-        }
 
         public static GameObject Find(string name)
         {
@@ -123,7 +107,6 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
         public void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy) return;
@@ -140,11 +123,8 @@ namespace UnityEngine
         }
 
         public Renderer renderer => GetComponent<Renderer>();
-        public Collider collider => GetComponent<Collider>();
         public Collider2D collider2D => GetComponent<Collider2D>();
         public GUITexture guiTexture => GetComponent<GUITexture>();
-        public GUIText guiText => GetComponent<GUIText>();
-        public Camera camera => GetComponent<Camera>();
     }
 
     public class Component : Object
@@ -154,17 +134,9 @@ namespace UnityEngine
         public Transform transform => go?.tr;
         public override string name { get => go?.name; set => go.name = value; }
         public T GetComponent<T>() where T : Component => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() where T : Component => go.GetComponents<T>();
-        public T[] GetComponentsInChildren<T>() where T : Component => go.GetComponentsInChildren<T>();
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
         public Renderer renderer => go.renderer;
-        public Collider collider => go.collider;
-        public Collider2D collider2D => go.collider2D;
         public GUITexture guiTexture => go.guiTexture;
-        public GUIText guiText => go.guiText;
-        public Camera camera => go.camera;
         internal virtual void AfterCopy() { }
     }
 
@@ -190,17 +162,10 @@ namespace UnityEngine
         internal int guiDepth;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines()
-        {
-            foreach (var c in Engine.coroutines) if (ReferenceEquals(c.owner, this)) c.done = true;
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time });
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-        public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Vector3 lp, ls = Vector3.one;
         Quaternion lr = Quaternion.identity;
@@ -210,7 +175,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -222,11 +186,9 @@ namespace UnityEngine
             get => par == null ? lr : par.rotation * lr;
             set => lr = par == null ? value : Quaternion.Inverse(par.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
 
         public Transform parent { get => par; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, par)) return;
@@ -248,9 +210,6 @@ namespace UnityEngine
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
         public Transform root => par == null ? this : par.root;
-        public int childCount => kids.Count;
-        public Transform GetChild(int index) => kids[index];
-        public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -265,7 +224,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 eulerAngles) => lr = lr * Quaternion.Euler(eulerAngles);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             if (axis.sqrMagnitude < 1e-12f) return;
@@ -273,13 +231,10 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void Translate(Vector3 translation) => position += rotation * translation;
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -287,20 +242,12 @@ namespace UnityEngine
 
     public class UnityException : Exception
     {
-        public UnityException() { }
-        public UnityException(string message) : base(message) { }
-        public UnityException(string message, Exception inner) : base(message, inner) { }
     }
 
     public static class Debug
     {
         static string Text(object m) => m == null ? "Null" : m.ToString();
         public static void Log(object message) => Engine.Output(Text(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Engine.Output("warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogError(object message) => Engine.Output("error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Engine.Report(e);
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.SocialPlatforms
     public interface IUserProfile
     {
         string userName { get; }
-        string id { get; }
     }
 
     public interface ILocalUser : IUserProfile
@@ -22,7 +21,6 @@ namespace UnityEngine.SocialPlatforms
     public interface IAchievement
     {
         string id { get; set; }
-        double percentCompleted { get; set; }
         bool completed { get; }
     }
 }
@@ -35,7 +33,6 @@ namespace UnityEngine
         {
             public bool authenticated { get; set; }
             public string userName => authenticated ? "Player" : "";
-            public string id => authenticated ? "local-player" : "0";
             public void Authenticate(Action<bool> callback)
             {
                 if (!authenticated) Engine.Output("Social: signed in");
