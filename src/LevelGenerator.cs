@@ -21,7 +21,10 @@ public class LevelGenerator : MonoBehaviour {
 	{
 		RotatingBackground.Speed = new Vector3(0.0f, -0.5f, 0.0f);
 
-		Score = 0;
+		if (MainLogic.Reset)
+		{
+			Score = 0;
+		}
 
 		TutorialManager.GetInstance().CurrentLevelGenerator = this;
 	}

@@ -61,6 +61,12 @@ public class MainLogic : BaseScreen {
         UserManager.NewGame = true;
         WaitingForPayment = false;
 
+        if (Reset)
+        {
+            CurrentHeight = 0;
+        }
+        Reset = true;
+
         m_purchaseOverlay.SetPauseButton(bPauseButton);
 
 		if (TutorialMode)
@@ -123,6 +129,10 @@ public class MainLogic : BaseScreen {
         if (PopupManager.IsShowing())
         {
             return;
+        }
+        if (!TutorialMode)
+        {
+            CurrentHeight += Mathf.Clamp01(Time.smoothDeltaTime * 60) * Mathf.Abs(RotatingBackground.Speed.y);
         }
         if (!MarketingManager.GetInstance().IsOverlayShowing())
         {

@@ -431,8 +431,8 @@ public class Poopy : MonoBehaviour {
     
     void CollisionFailed()
     {
-        AchievementManager.GetInstance().Track("GAMES_PLAYED", 1, AchievementManager.TargetType.Increment);
         UserManager.LastScore = (int) MainLogic.CurrentHeight;
+        GameObject.Find("MainLogic").GetComponent<MainLogic>().SaveScore();
         MainLogic.WaitingForPayment = false;
         ScreenManager.GetInstance().Go("EndGameScreen");
     }

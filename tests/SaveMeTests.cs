@@ -29,9 +29,10 @@ public class SaveMeTests : GameTest
     }
 
     [Fact]
-    public void WithoutEnoughCoinsThePopupOffersTheStoreAndTheRunComesBackToGameOver()
+    public void WithoutEnoughCoinsThePopupOffersTheStoreAndTheRunComesBackToGameOverWithItsLevel()
     {
         CrashWithCoins(10);
+        int level = LevelGenerator.Score;
         Run("press 750", "wait 60");
         Assert.NotEmpty(Drawn("label", "You don't have enough coins."));
         Assert.Equal(10, UserManager.GetCoins());
@@ -42,6 +43,9 @@ public class SaveMeTests : GameTest
         Run("key Escape", "wait 60");
         Assert.Equal("InfiniteLevel", Application.loadedLevelName);
         Assert.NotEmpty(Drawn("label", "Game over"));
+
+        Run("press NO", "wait 60", "show");
+        Assert.Contains("  guitext \"LEVEL " + level + " / 25\" at 240,360", Lines);
     }
 
     [Fact]

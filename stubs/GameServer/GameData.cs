@@ -15,7 +15,6 @@ namespace GameServer
 		public int Status;
 		public string ContentType;
 		public byte[] Body;
-		public string Text => Encoding.UTF8.GetString(Body);
 
 		public static Reply Of(string text, string contentType = "text/plain; charset=utf-8", int status = 200)
 			=> new Reply { Status = status, ContentType = contentType, Body = Encoding.UTF8.GetBytes(text) };
