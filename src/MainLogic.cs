@@ -36,6 +36,8 @@ public class MainLogic : BaseScreen {
     float m_fOverlayCounter = 200f;
     
     int m_nTouchCounter = 0;
+
+    bool m_bChallengeWon = false;
     
     float[] m_arrPreviousSwipes = new float[] { 0.1f, 0.2f };
     int m_nCurrentLane = 1;
@@ -133,6 +135,16 @@ public class MainLogic : BaseScreen {
         if (!TutorialMode)
         {
             CurrentHeight += Mathf.Clamp01(Time.smoothDeltaTime * 60) * Mathf.Abs(RotatingBackground.Speed.y);
+        }
+        if (ChallengeData != null && !m_bChallengeWon && CurrentHeight >= ChallengeData.EndPoint)
+        {
+            m_bChallengeWon = true;
+            int nReward = ChallengeData.Completed ? ChallengeData.CompletedReward : ChallengeData.Reward;
+            ChallengeData.Complete(this);
+            UserManager.AddCoins(nReward);
+            UserManager.LastScore = (int) CurrentHeight;
+            WinGame();
+            return;
         }
         if (!MarketingManager.GetInstance().IsOverlayShowing())
         {

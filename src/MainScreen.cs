@@ -31,6 +31,7 @@ public class MainScreen : BaseMenu
 
    void JustPlay()
    {
+      MainLogic.ChallengeData = null;
       // Both branches open InfiniteLevel. Tutorial mode stays off only when PLAYED_TUTORIAL is 1
       // or the DisableTutorial debug flag is set.
       if (PlayerPrefs.GetInt("PLAYED_TUTORIAL", 0) == 1 || DebugManager.Get<bool>("DisableTutorial"))

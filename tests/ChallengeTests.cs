@@ -1,4 +1,4 @@
-// Challenges: the carousel's cards and their lock states, playing one, completing and buying one
+// Challenges: the carousel's cards and their lock states, playing and winning one, buying one
 // (kept in PlayerPrefs) and the states published to and read back from the Facebook challenge service.
 using System.Linq;
 using StandIn;
@@ -48,17 +48,25 @@ public class ChallengeTests : GameTest
     }
 
     [Fact]
-    public void CompletingThePlayedChallengeUnlocksTheNextAndTheStateOutlivesARestart()
+    public void AChallengeRunPastItsEndPointIsWonOnceAndAPlayFromTheMenuIsEndless()
     {
+        PlayerPrefs.SetInt("PLAYED_TUTORIAL", 1);
+        PlayerPrefs.Save();
         Start();
+        DebugManager.Set("GodMode", true);
         Run("load ChallengeCarousel", "wait 30", "press PLAY", "wait 10");
-        Assert.Equal("dodger", ChallengeCarousel.SelectedId);
+        Assert.Equal("dodger", MainLogic.ChallengeData.Id);
         Assert.False(Get("coinhunter").Unlocked);
 
-        MainLogic.ChallengeData.Complete(ChallengeManager.GetInstance());
+        Run("wait 1000");
+        Assert.Equal("EndGameScreen", Application.loadedLevelName);
+        Assert.Equal("COMPLETED", PlayerPrefs.GetString("CH_dodger"));
         Assert.True(Get("coinhunter").Unlocked);
-        Assert.Equal("coinhunter", ChallengeCarousel.SelectedId);
-        Run("wait 1");
+        Assert.Equal(Get("dodger").Reward, UserManager.GetCoins());
+
+        Run("load MainScreen", "wait 60", "press Play", "wait 3000");
+        Assert.Equal("InfiniteLevel", Application.loadedLevelName);
+        Assert.Equal(Get("dodger").Reward, UserManager.GetCoins());
 
         Start();
         Assert.Equal(new[] { true, true, false, false }, new[] { "warmup", "dodger", "coinhunter", "marathon" }.Select(id => Get(id).Completed));
