@@ -9,7 +9,7 @@ namespace Host
     {
         private static readonly string[] STYLES =
         {
-            "button", "AddCoins", "Facebook", "GooglePlus", "LeaderboardStyle", "LeaderboardStyleInactive", "Settings",
+            "AddCoins", "Facebook", "GooglePlus", "LeaderboardStyle", "LeaderboardStyleInactive", "Settings",
             "SettingsData", "SettingsGodMode", "SettingsLabel", "Title", "TopBar", "tutorialStyle"
         };
 

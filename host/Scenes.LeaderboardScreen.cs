@@ -20,31 +20,29 @@ namespace Host
             screen.SpinningLoad = spinner.gameObject;
 
             screen.Leaderboard = Build.Object("Leaderboard", screen.transform);
-            screen.NameText = LeaderboardText("NameText", screen.Leaderboard.transform, 0.1f, 0.74f, TextAnchor.MiddleLeft);
+            screen.NameText = LeaderboardText("NameText", screen.Leaderboard.transform, 0.1f, 0.74f);
             screen.NameText.text = "Name";
-            screen.ScoreText = LeaderboardText("ScoreText", screen.Leaderboard.transform, 0.9f, 0.74f, TextAnchor.MiddleRight);
+            screen.ScoreText = LeaderboardText("ScoreText", screen.Leaderboard.transform, 0.9f, 0.74f);
 
             Build.Fill(screen).gameObject.SetActive(true);
         }
 
-        // A row: a bar (GUITexture) 470 pixels wide, its number and name on the left, its score on the right.
+        // A row: a bar (GUITexture), its number and name on the left, its score on the right.
         private static GameObject LeaderboardRow()
         {
             RowElement row = Build.Object("RowTemplate", null, typeof(GUITexture), typeof(RowElement)).GetComponent<RowElement>();
             row.guiTexture.texture = Build.Blank("row");
-            row.guiTexture.pixelInset = new Rect(-235f, -26f, 470f, 52f);
-            row.NumberText = LeaderboardText("NumberText", row.transform, -0.47f, 0f, TextAnchor.MiddleLeft);
-            row.NameText = LeaderboardText("NameText", row.transform, -0.35f, 0f, TextAnchor.MiddleLeft);
-            row.ScoreText = LeaderboardText("ScoreText", row.transform, 0.47f, 0f, TextAnchor.MiddleRight);
+            row.NumberText = LeaderboardText("NumberText", row.transform, -0.47f, 0f);
+            row.NameText = LeaderboardText("NameText", row.transform, -0.35f, 0f);
+            row.ScoreText = LeaderboardText("ScoreText", row.transform, 0.47f, 0f);
             Engine.MakePrefab(row.gameObject);
             return row.gameObject;
         }
 
-        private static GUIText LeaderboardText(string name, Transform parent, float x, float y, TextAnchor anchor)
+        private static GUIText LeaderboardText(string name, Transform parent, float x, float y)
         {
             GUIText text = Build.Object<GUIText>(name, parent);
             text.transform.localPosition = new Vector3(x, y, 0f);
-            text.anchor = anchor;
             text.fontSize = 30;
             return text;
         }

@@ -83,7 +83,7 @@ namespace Host
 
             Poopy poopy = Build.Object<Poopy>("Poopy");
             poopy.transform.position = Quaternion.AngleAxis(-120f, Vector3.right) * RotatingBackground.SpawnOffset;
-            poopy.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            poopy.gameObject.AddComponent<BoxCollider>();
             poopy.Message = Build.Object("Message", poopy.transform, typeof(TextMesh), typeof(MeshRenderer));
             Build.Fill(poopy).gameObject.SetActive(true);
         }
@@ -93,7 +93,7 @@ namespace Host
             LevelElement element = Build.Object<LevelElement>(name);
             element.Type = type;
             element.gameObject.AddComponent<MeshRenderer>();
-            element.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            element.gameObject.AddComponent<BoxCollider>();
             if (type == LevelElement.ElementType.Text)
                 element.gameObject.AddComponent<TextMesh>();
             Engine.MakePrefab(element.gameObject);

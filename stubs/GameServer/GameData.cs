@@ -168,11 +168,6 @@ namespace GameServer
 			}
 		}
 
-		public int? GetAchievement(string fbid, string sku)
-		{
-			lock (sync) return fbAchievements.TryGetValue(fbid ?? "", out var map) && map.TryGetValue(sku ?? "", out int c) ? c : null;
-		}
-
 		// Answers a request by its path and query ("/config/dodger/getscore20.php?id=..."); 404 for anything unknown.
 		public Reply Answer(string pathAndQuery, DateTime now)
 		{

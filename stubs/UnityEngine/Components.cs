@@ -41,7 +41,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         internal virtual Bounds WorldBox() => new Bounds(transform.position, Vector3.zero);
     }
 
@@ -152,8 +151,8 @@ namespace UnityEngine
     public class Texture : Object
     {
         internal int w, h;
-        public virtual int width { get => w; set => w = value; }
-        public virtual int height { get => h; set => h = value; }
+        public int width => w;
+        public int height => h;
     }
 
     public class Texture2D : Texture
@@ -219,10 +218,8 @@ namespace UnityEngine
     {
         public Rect rect { get; private set; }
         public Texture2D texture { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
+        public float pixelsPerUnit { get; } = 100f;
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
     }
 
     public class TextMesh : Component
@@ -241,14 +238,12 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
         public int fontSize { get; set; }
-        public TextAnchor anchor { get; set; }
     }
 
     public class GUITexture : GUIElement
     {
         public Texture texture { get; set; }
         public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-        public Rect pixelInset { get; set; }
     }
 
     public class Light : Behaviour

@@ -49,7 +49,6 @@ namespace StandIn
             DataPath = Environment.GetEnvironmentVariable("GAME_DATA");
             if (string.IsNullOrEmpty(DataPath))
                 DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "runner-game");
-            if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out int seed)) UnityEngine.Random.seed = seed;
         }
 
         public static void AddScene(string name, Action builder)
@@ -67,7 +66,7 @@ namespace StandIn
             UnityEngine.Input.Begin(null, null, new List<KeyCode>(), new List<UnityEngine.Touch>());
             UnityEngine.Input.mouse = Vector3.zero;
             frameDraws = new List<GuiDraw>(); drawn = new List<GuiDraw>(); guiClick = null; overlapping.Clear();
-            Time.frameCount = 0; Time.time = Time.deltaTime = Time.smoothDeltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0f;
+            Time.frameCount = 0; Time.time = Time.deltaTime = Time.smoothDeltaTime = Time.unscaledDeltaTime = 0f;
             Time.timeScale = 1f;
             Application.loadedLevelName = ""; Application.loadedLevel = 0;
             Social.Reset();
@@ -123,7 +122,6 @@ namespace StandIn
             Time.deltaTime = Time.smoothDeltaTime = Time.timeScale / 60f;
             Time.time += Time.deltaTime;
             Time.unscaledDeltaTime = 1f / 60f;
-            Time.realtimeSinceStartup += 1f / 60f;
 
             FrameInput fi = new FrameInput();
             if (inputQueue.Count > 0) { fi = inputQueue[0]; inputQueue.RemoveAt(0); }
@@ -465,7 +463,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float smoothDeltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum ScaleMode { StretchToFill = 0 }
     public enum TextAlignment { Center = 1 }
-    public enum TextAnchor { UpperCenter = 1, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5 }
+    public enum TextAnchor { UpperCenter = 1, MiddleCenter = 4 }
 
     public class GUI
     {
@@ -18,7 +18,6 @@ namespace UnityEngine
         public static Color backgroundColor { get; set; } = Color.white;
         public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static bool enabled { get; set; } = true;
 
         internal static void ResetState()
         {
@@ -26,7 +25,6 @@ namespace UnityEngine
             depth = 0;
             matrix = Matrix4x4.identity;
             current = null;
-            enabled = true;
         }
 
         static void Record(string kind, Rect r, string text, Texture image, GUIStyle style) =>
@@ -40,7 +38,7 @@ namespace UnityEngine
         public static bool Button(Rect position, GUIContent content, GUIStyle style)
         {
             Record("button", position, content?.image != null && string.IsNullOrEmpty(content.text) ? null : content?.text, content?.image, style);
-            if (Engine.guiClick is Vector2 click && enabled && position.Contains(click))
+            if (Engine.guiClick is Vector2 click && position.Contains(click))
             {
                 Engine.guiClick = null;
                 return true;
@@ -98,15 +96,11 @@ namespace UnityEngine
 
     public class GUISkin : ScriptableObject
     {
-        public GUIStyle label = new GUIStyle { name = "label" };
         public GUIStyle button = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
-        public GUIStyle box = new GUIStyle { name = "box" };
         public GUIStyle[] customStyles = new GUIStyle[0];
 
         public GUIStyle FindStyle(string styleName)
         {
-            foreach (var s in new[] { label, button, box })
-                if (s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
             if (customStyles != null)
                 foreach (var s in customStyles)
                     if (s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;

@@ -101,13 +101,13 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
-        public float xMin { get => x; set { width += x - value; x = value; } }
-        public float yMin { get => y; set { height += y - value; y = value; } }
-        public float xMax { get => x + width; set => width = value - x; }
-        public float yMax { get => y + height; set => height = value - y; }
-        public Vector2 center { get => new Vector2(x + width / 2f, y + height / 2f); set { x = value.x - width / 2f; y = value.y - height / 2f; } }
+        public float xMin => x;
+        public float yMin => y;
+        public float xMax => x + width;
+        public float yMax => y + height;
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
         public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
+        public Vector2 position => new Vector2(x, y);
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
     }
 
@@ -123,9 +123,8 @@ namespace UnityEngine
 
     public struct Ray
     {
-        Vector3 o;
-        public Ray(Vector3 origin, Vector3 direction) { o = origin; }
-        public Vector3 origin { get => o; set => o = value; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; }
+        public Vector3 origin { get; }
     }
 
     public struct Matrix4x4

@@ -50,13 +50,11 @@ namespace UnityEngine
 
         static readonly LocalUser user = new LocalUser();
         static readonly Dictionary<string, double> progress = new Dictionary<string, double>();
-        static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
 
         public static ILocalUser localUser => user;
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (user.authenticated && (!scores.TryGetValue(board ?? "", out long best) || score > best)) scores[board ?? ""] = score;
             callback?.Invoke(user.authenticated);
         }
 
@@ -81,7 +79,6 @@ namespace UnityEngine
         {
             user.authenticated = false;
             progress.Clear();
-            scores.Clear();
         }
     }
 }
