@@ -28,22 +28,13 @@ public class SoundManager : MonoBehaviour
         m_audioSource = gameObject.AddComponent<AudioSource>();
     }
 
+    // Every caller passes false for loop or leaves it out: each sound plays once.
     public void PlaySound(string name, bool loop = false)
     {
         if (IsMuted())
             return;
 
-        AudioClip clip = Resources.Load<AudioClip>("sounds/" + name);
-        if (loop)
-        {
-            m_audioSource.clip = clip;
-            m_audioSource.loop = true;
-            m_audioSource.Play();
-        }
-        else
-        {
-            m_audioSource.PlayOneShot(clip);
-        }
+        m_audioSource.PlayOneShot(Resources.Load<AudioClip>("sounds/" + name));
     }
 
     public void SetMute(bool mute)

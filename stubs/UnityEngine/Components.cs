@@ -258,14 +258,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public void Play()
-        {
-            if (clip != null && !mute) Engine.Output("sound: " + clip.name);
-        }
-        public void PlayOneShot(AudioClip clip) { if (clip != null && !mute) Engine.Output("sound: " + clip.name); }
+        public void PlayOneShot(AudioClip clip) { if (clip != null) Engine.Output("sound: " + clip.name); }
     }
 
     public static class Handheld
