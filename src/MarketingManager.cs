@@ -50,10 +50,10 @@ public class MarketingManager
         Stickeez.HideOverlay();
     }
 
+    // Mobilecore is the only ad type there is.
     public void ShowInterstitial(Util.GenericCallback callback, List<MarketingAdType> adTypes)
     {
-        if (adTypes[0] == MarketingAdType.Mobilecore)
-            Mobilecore.ShowInterstitial();
+        Mobilecore.ShowInterstitial();
 
         if (callback != null)
             callback();
