@@ -52,11 +52,8 @@ namespace UnityEngine
 
     public class GUIUtility
     {
-        public static void RotateAroundPivot(float angle, Vector2 pivotPoint)
-        {
-            GUI.matrix = Matrix4x4.TRS(pivotPoint, Quaternion.Euler(0, 0, angle), Vector3.one)
-                       * Matrix4x4.TRS(-(Vector3)pivotPoint, Quaternion.identity, Vector3.one) * GUI.matrix;
-        }
+        // Nothing drawn applies GUI.matrix, so the rotation leaves it as it is.
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
     }
 
     public class GUIContent
