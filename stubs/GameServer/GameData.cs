@@ -75,6 +75,7 @@ namespace GameServer
 				.Where(s => !string.IsNullOrEmpty(s)).Distinct().ToList();
 		}
 
+		// The achievements' images: data/blank.png (a blank placeholder, as the game's own art) under each image name.
 		public byte[] AchievementsZip()
 		{
 			lock (sync)
@@ -83,7 +84,7 @@ namespace GameServer
 				var ms = new MemoryStream();
 				using (var archive = new ZipArchive(ms, ZipArchiveMode.Create, true))
 				{
-					byte[] png = BlankPng();
+					byte[] png = File.ReadAllBytes(Path.Combine(DataDirectory, "blank.png"));
 					foreach (string image in AchievementImages())
 					{
 						using var s = archive.CreateEntry(image + ".png").Open();
@@ -224,40 +225,5 @@ namespace GameServer
 		static int Flag(string s) => s == "1" || string.Equals(s, "true", StringComparison.OrdinalIgnoreCase) ? 1 : Int(s);
 
 		static string Clean(string name) => (name ?? "").Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ').Replace("</br>", " ");
-
-		// A valid 1x1 transparent RGBA PNG.
-		public static byte[] BlankPng()
-		{
-			var png = new MemoryStream();
-			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
-			Chunk(png, "IHDR", new byte[] { 0, 0, 0, 1, 0, 0, 0, 1, 8, 6, 0, 0, 0 });
-			var idat = new MemoryStream();
-			using (var z = new ZLibStream(idat, CompressionLevel.Optimal, true)) z.Write(new byte[] { 0, 0, 0, 0, 0 });
-			Chunk(png, "IDAT", idat.ToArray());
-			Chunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-
-		static void Chunk(Stream s, string type, byte[] data)
-		{
-			byte[] typeBytes = Encoding.ASCII.GetBytes(type);
-			WriteBE(s, (uint)data.Length);
-			s.Write(typeBytes);
-			s.Write(data);
-			WriteBE(s, Crc(typeBytes.Concat(data)));
-		}
-
-		static void WriteBE(Stream s, uint v) => s.Write(new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v });
-
-		static uint Crc(IEnumerable<byte> bytes)
-		{
-			uint c = 0xFFFFFFFF;
-			foreach (byte b in bytes)
-			{
-				c ^= b;
-				for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
-			}
-			return c ^ 0xFFFFFFFF;
-		}
 	}
 }
