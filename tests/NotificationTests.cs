@@ -56,7 +56,10 @@ public class NotificationTests : GameTest
     public void ANotificationWithoutATypeOrOfTypeNoneShowsNothing(string push)
     {
         Start();
-        Run(COINS, "wait 60", "press ACCEPT", "wait 60", push, "wait 60");
+        Run(COINS, "wait 60", "press ACCEPT", "wait 60");
+        Assert.Equal(100, UserManager.GetCoins());
+
+        Run(push, "wait 60");
         Assert.False(PopupManager.IsShowing());
         Assert.DoesNotContain(Engine.Drawn, draw => draw.Image == "PopupBackground");
     }
