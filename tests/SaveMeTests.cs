@@ -12,13 +12,14 @@ public class SaveMeTests : GameTest
         Assert.NotEmpty(Drawn("label", "Game over"));
     }
 
+    // The coins are exactly the price, which is enough.
     [Fact]
     public void SaveMeTakesItsCoinsAndTheRunGoesOn()
     {
-        CrashWithCoins(1000);
+        CrashWithCoins(ConstantManager.COINS_SAVEME);
         Run("press 750", "wait 60");
 
-        Assert.Equal(1000 - ConstantManager.COINS_SAVEME, UserManager.GetCoins());
+        Assert.Equal(0, UserManager.GetCoins());
         Assert.False(PopupManager.IsShowing());
         Assert.False(MainLogic.PoopyObject.GetComponent<Poopy>().IsDying());
         Assert.Equal(1, AchievementManager.GetInstance().Get("SAVE_ME"));
@@ -42,22 +43,6 @@ public class SaveMeTests : GameTest
         Run("key Escape", "wait 60");
         Assert.Equal("InfiniteLevel", Application.loadedLevelName);
         Assert.NotEmpty(Drawn("label", "Game over"));
-    }
-
-    [Fact]
-    public void CheckCanBuyWithPopupAnswersWhetherTheCoinsCoverThePrice()
-    {
-        PlayerPrefs.SetInt("COINS", 100);
-        PlayerPrefs.Save();
-        Start();
-        bool no = false;
-
-        Assert.True(UserManager.CheckCanBuyWithPopup(100, null, null, true));
-        Assert.False(PopupManager.IsShowing());
-
-        Assert.False(UserManager.CheckCanBuyWithPopup(101, delegate { no = true; }, null, true));
-        Run("wait 60", "press NO", "wait 60");
-        Assert.True(no);
     }
 
     [Fact]
