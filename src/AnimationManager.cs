@@ -48,7 +48,8 @@ public class AnimationManager : MonoBehaviour
         DontDestroyOnLoad(this);
     }
 
-    public AnimationData StartAnimation(Rect from, Vector3 to, Vector3 size, float reserved, float reserved2, float duration, AnimationType type)
+    // The alphas are not animated: MenuStyle, the one caller, passes -1 for both, and its GetAlpha is 1.
+    public AnimationData StartAnimation(Rect from, Vector3 to, Vector3 size, float fromAlpha, float toAlpha, float duration, AnimationType type)
     {
         AnimationData animation = new AnimationData();
         animation.Rectangle = animation.From = from;

@@ -29,7 +29,8 @@ public static class UserManager
         PlayerPrefs.SetInt("COINS", GetCoins() - price);
     }
 
-    public static bool CheckCanBuyWithPopup(int price, PopupManager.PopupCallback cbNo, PopupManager.PopupCallback cbGetCoins, bool flag)
+    // saveMe: true from Poopy's save-me, the one caller; the popup is the same either way.
+    public static bool CheckCanBuyWithPopup(int price, PopupManager.PopupCallback cbNo, PopupManager.PopupCallback cbGetCoins, bool saveMe)
     {
         if (GetCoins() >= price)
             return true;
