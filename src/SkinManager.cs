@@ -1,5 +1,5 @@
 /*
- * The theme: variables, features, colour lists and textures, read from the default theme under
+ * The theme: variables, features, color lists and textures, read from the default theme under
  * Resources/themes the first time any of them is asked for. Once read, every ISingletonManager
  * gets the LoadingComplete message.
  */

@@ -1,5 +1,5 @@
 /*
- * Easing functions (t: time, b: start, c: change, d: duration) and colour parsing.
+ * Easing functions (t: time, b: start, c: change, d: duration) and color parsing.
  */
 using System;
 using UnityEngine;
