@@ -40,7 +40,7 @@ public class LeaderboardTests : GameTest
         Assert.Equal(1, AchievementManager.GetInstance().Get("GAMES_PLAYED"));
         Assert.Contains("scene EndGameScreen", Lines);
         Run("press OK", "wait 60", "press OK", "wait 60", "load LeaderboardScreen", "wait 5");
-        Assert.Contains(". You " + score, Rows().Select(row => row.Substring(row.IndexOf('.'))));
+        Assert.Contains(Rows(), row => row.EndsWith(". You " + score));
 
         Run("load InfiniteLevel", "wait 5");
         RunAndEndWithNo(0);
