@@ -61,6 +61,7 @@ public class MainLogic : BaseScreen {
         Camera.main.backgroundColor= ConstantManager.BK_COLORS[0];
         
         UserManager.NewGame = true;
+        UserManager.DistanceToAdd = true;
         WaitingForPayment = false;
 
         if (Reset)
@@ -95,6 +96,8 @@ public class MainLogic : BaseScreen {
     public void SaveScore()
     {
         UserManager.CoinsToAdd = true;
+        UserManager.AddDistance(UserManager.LastDistance);
+        UserManager.LastDistance = 0;
         int nStoredMSValue = PlayerPrefs.GetInt("MAX_SCORE", 0);
         if (nStoredMSValue < UserManager.LastScore)
         {
@@ -134,7 +137,9 @@ public class MainLogic : BaseScreen {
         }
         if (!TutorialMode)
         {
+            int nPreviousHeight = (int) CurrentHeight;
             CurrentHeight += Mathf.Clamp01(Time.smoothDeltaTime * 60) * Mathf.Abs(RotatingBackground.Speed.y);
+            UserManager.LastDistance += (int) CurrentHeight - nPreviousHeight;
         }
         if (ChallengeData != null && !m_bChallengeWon && CurrentHeight >= ChallengeData.EndPoint)
         {

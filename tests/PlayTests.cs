@@ -54,4 +54,17 @@ public class PlayTests : GameTest
         Assert.NotEmpty(Drawn("label", "Game over"));
         Assert.NotEmpty(Drawn("button", "NO"));
     }
+
+    [Fact]
+    public void APausedResumedRunEndedWithNoAddsItsScoreOnceToTheDistanceTheSettingsShow()
+    {
+        StartEndlessRun();
+        Run("wait 100", "press TopBar", "wait 60", "press RESUME", "wait 60");
+        SendRow(LevelElement.ElementType.Obstacle);
+        Run("wait 180", "press NO", "wait 60");
+        Assert.InRange(UserManager.GetDistance(), UserManager.LastScore - 1, UserManager.LastScore + 1);
+
+        Run("key Escape", "wait 120", "press Settings", "wait 150");
+        Assert.NotEmpty(Drawn("button", UserManager.GetDistance() + "m"));
+    }
 }
