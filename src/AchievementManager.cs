@@ -72,6 +72,7 @@ public class AchievementManager : MonoBehaviour
 	/// </param>
 	private void RequestAchievementsCallback(WWW webRequest, Util.GenericCallback callback) {
 		if (webRequest == null) {
+			m_bLoadingInProgress = false;
 			return;
 		}
 		
@@ -189,7 +190,9 @@ public class AchievementManager : MonoBehaviour
 	}
 
 	public void OnDestroy() {
-		SaveAchievements();
+		if (m_arrAchievements != null) {
+			SaveAchievements();
+		}
 	}
 
 	public void NewGame() {
@@ -358,6 +361,7 @@ public class AchievementManager : MonoBehaviour
 			ScreenManager.GetInstance().Go("AchievementCarousel");
 		}else{
 			//Attempt to load the achievements
+			instance.m_bLoadingInProgress = true;
 			instance.m_arrStoredTextures.Clear();
 			ConnectionManager.GetInstance().GetTexturesFromZip("https://config.example/config/dodger/achievements/achievements.zip", instance.m_arrStoredTextures, delegate {
 				ConnectionManager.GetInstance().GetFile("https://config.example/config/dodger/getachievements.php", instance.RequestAchievementsCallback, null);

@@ -128,6 +128,7 @@ public class CarouselItem : MonoBehaviour
 			{
 				m_fGrowTimer = 0f;
 				transform.localScale = Vector3.one * 1f;
+				return;
 			}
 
 			m_fGrowTimer -= Time.smoothDeltaTime * 60;

@@ -75,6 +75,10 @@ public class ChallengeCarouselItem : CarouselItem
         Title.color = UnlockText.color = RewardCoinsText.color = RewardText.color = RibbonText.color 
             = Description.color = Index.color = Title.color
             = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+        if (!challenge.Unlocked)
+        {
+            Title.color = UnlockText.color = OfferIcon.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0.5f);
+        }
         Background.GetComponent<SpriteRenderer>().color = ConstantManager.BK_COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
     }    
 

@@ -10,7 +10,7 @@ public class LightManager : MonoBehaviour {
 		{
 			if (SkinManager.HasVar("LIGHT" + i))
 			{
-				Lights[i].intensity = float.Parse(SkinManager.GetVar("LIGHT" + i));
+				Lights[i].intensity = float.Parse(SkinManager.GetVar("LIGHT" + i), System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 	}

@@ -183,7 +183,7 @@ public class Poopy : MonoBehaviour {
                 DeadPoopySprite.sprite = MoveAnimation[(int) m_fDieSpriteIndex];
                 if ((int) m_fDieSpriteIndex < MoveAnimation.Length - 1)
                 {
-                    m_fDieSpriteIndex += s_fDieAnimationMultiplier;
+                    m_fDieSpriteIndex = Mathf.Min(m_fDieSpriteIndex + s_fDieAnimationMultiplier, MoveAnimation.Length - 1);
                 }
             }
             else

@@ -411,12 +411,12 @@ public class PopupManager : MonoBehaviour
                 }
             }
 
-            if (Input.GetKey(KeyCode.Y) || Input.GetKey(KeyCode.Return))
+            if ((Input.GetKey(KeyCode.Y) || Input.GetKey(KeyCode.Return)) && !s_bButtonPressed)
             {
                 Execute(m_sDefaultIndex);
             }
 
-            if (Input.GetKey(KeyCode.N))
+            if (Input.GetKey(KeyCode.N) && !s_bButtonPressed)
             {
                 Execute(1 - m_sDefaultIndex);
             }
@@ -683,11 +683,13 @@ public class PopupManager : MonoBehaviour
 
     public static void ExecuteDefault()
     {
-        instance.Execute(m_sDefaultIndex);
+        if (!s_bButtonPressed)
+            instance.Execute(m_sDefaultIndex);
     }
 
     private void Execute(int index)
     {
+        s_bButtonPressed = true;
         Hide();
 
         if (m_arrPopupCallbacks != null && m_arrPopupCallbacks.Length > index)
@@ -813,6 +815,8 @@ public class PopupManager : MonoBehaviour
 		s_nIntroTimer = 0;
 		s_nOutroTimer = 0;
 
+        s_bIsHiding = false;
+        s_bButtonPressed = false;
         s_bShowButtons = true;
         s_bIsShowing = true;
         s_bAssert = true;

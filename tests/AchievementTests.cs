@@ -126,6 +126,23 @@ public class AchievementTests : GameTest
         Assert.Equal("1 / 2", FirstCard()[3]);
     }
 
+    // The load at start fails (nothing answers yet). The Achievements button's callback, run twice
+    // before the load it starts ends (the menu comes back in while it loads), loads them once.
+    [Fact]
+    public void AFailedLoadIsRetriedByTheAchievementsButtonOnceThoughItIsPressedAgainMeanwhile()
+    {
+        Engine.GameServer = "http://127.0.0.1:" + GameServer.Server.FreePort();
+        Start();
+        Online();
+        AchievementManager.AchievementScreenCallback();
+        AchievementManager.AchievementScreenCallback();
+        Run("wait 60");
+
+        Assert.Equal("Fast Learner", FirstCard()[0]);
+        string[] skus = AchievementManager.GetInstance().GetAchievements().Select(a => a.Sku).ToArray();
+        Assert.Equal(skus.Distinct(), skus);
+    }
+
     [Fact]
     public void OfflineTheAchievementsButtonShowsTheNoConnectionPopup()
     {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -61,5 +63,35 @@ public class SaveMeTests : GameTest
         Assert.NotEmpty(Drawn("button", "Rate"));
         Assert.NotEmpty(Drawn("button", "More games"));
         Assert.True(UserManager.LastTaunt.Text.Length > 0);
+    }
+    // The first answer to the popup stands: the other button or key while it closes changes nothing.
+    [Theory]
+    [InlineData("press NO", "press 750", false)]
+    [InlineData("press NO", "key N", false)]
+    [InlineData("press 750", "key Escape", true)]
+    public void TheFirstAnswerStandsAgainstAnotherWhileThePopupCloses(string answer, string other, bool saved)
+    {
+        CrashWithCoins(ConstantManager.COINS_SAVEME);
+        Run(answer, "wait 5", other, "wait 60");
+
+        Assert.Equal(saved ? 0 : ConstantManager.COINS_SAVEME, UserManager.GetCoins());
+        Assert.Equal(saved ? "InfiniteLevel" : "EndGameScreen", Application.loadedLevelName);
+    }
+
+    // A skin's die animation at twice the speed stops at its last sprite.
+    [Fact]
+    public void AFastDieAnimationStopsAtItsLastSpriteThenOffersSaveMe()
+    {
+        PlayerPrefs.SetInt("PLAYED_TUTORIAL", 1);
+        PlayerPrefs.Save();
+        Start();
+        FieldInfo vars = typeof(SkinManager).GetField("s_arrVars", BindingFlags.Static | BindingFlags.NonPublic);
+        ((Dictionary<string, string>)vars.GetValue(null))["DIE_ANIMATION_SPEED"] = "2";
+        Run("press Play", "wait 60");
+        SendRow(LevelElement.ElementType.Obstacle);
+        Run("wait 180");
+
+        Assert.NotEmpty(Drawn("label", "Game over"));
+        Assert.DoesNotContain(Lines, line => line.StartsWith("exception"));
     }
 }
