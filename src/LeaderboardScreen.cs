@@ -107,11 +107,11 @@ public class LeaderboardScreen : BaseScreen
 		
 		for(int i = 0; i < Mathf.Min(m_nTotalRows, ldRows.Length); i++)
 		{
-			GameObject go = Instantiate(RowTemplate, new Vector3(0.5f, 0.67f - i * 0.07f, 0.0f), Quaternion.identity) as GameObject;
-			RowElement element = go.GetComponent<RowElement>();
-			
 			if(ldRows[i] == null)
 				continue;
+			
+			GameObject go = Instantiate(RowTemplate, new Vector3(0.5f, 0.67f - i * 0.07f, 0.0f), Quaternion.identity) as GameObject;
+			RowElement element = go.GetComponent<RowElement>();
 			
 			if(ldRows[i].OwnPlayer)
 			{
