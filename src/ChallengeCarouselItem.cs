@@ -24,7 +24,7 @@ public class ChallengeCarouselItem : CarouselItem
 
     private Challenge m_challengeData;
     private bool m_bDescriptionSelect = true;
-    private float m_nAlpha = 1f;
+    private float m_fAlpha = 1f;
     private static int s_nPauseDuration = 100;
     private int m_nCounter = s_nPauseDuration;
     

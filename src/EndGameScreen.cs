@@ -25,11 +25,11 @@ public class EndGameScreen : BaseMenu
    private int m_nCoinTimer;
    private int m_nBounceTimer;
    private int m_nAnimateTimer;
-   private float m_nLogoPosition;
+   private float m_fLogoPosition;
 
-   private float m_nTauntPositionX = 0.5f;
-   private float m_nTauntPositionYWin = 0.65f;
-   private float m_nTauntPositionYLose = 0.72f;
+   private float m_fTauntPositionX = 0.5f;
+   private float m_fTauntPositionYWin = 0.65f;
+   private float m_fTauntPositionYLose = 0.72f;
 
    private bool m_bAnimatingOut;
 
@@ -165,12 +165,12 @@ public class EndGameScreen : BaseMenu
       {
          m_nAnimateTimer--;
 
-         // Coming in, the logo starts 0.4 above m_nLogoPosition with a change of -0.4, so it ends
-         // on m_nLogoPosition. Going out, it starts there with a change of +0.4.
+         // Coming in, the logo starts 0.4 above m_fLogoPosition with a change of -0.4, so it ends
+         // on m_fLogoPosition. Going out, it starts there with a change of +0.4.
          var logo = m_bAnimatingOut
-            ? AnimationManager.EaseInOut(ANIMATION_DURATION - m_nAnimateTimer, m_nLogoPosition, 0.4f,
+            ? AnimationManager.EaseInOut(ANIMATION_DURATION - m_nAnimateTimer, m_fLogoPosition, 0.4f,
                ANIMATION_DURATION)
-            : AnimationManager.EaseInOut(ANIMATION_DURATION - m_nAnimateTimer, m_nLogoPosition + 0.4f, -0.4f,
+            : AnimationManager.EaseInOut(ANIMATION_DURATION - m_nAnimateTimer, m_fLogoPosition + 0.4f, -0.4f,
                ANIMATION_DURATION);
 
          ScoreContainer.transform.position =
@@ -178,15 +178,15 @@ public class EndGameScreen : BaseMenu
 
          // The taunt enters from x 1.5 with a change of -1, settling at 0.5. It leaves from 0.5
          // with a change of +1.
-         var nTauntPositionX = m_bAnimatingOut
-            ? AnimationManager.EaseInOut(ANIMATION_DURATION - m_nAnimateTimer, m_nTauntPositionX, 1f,
+         var fTauntPositionX = m_bAnimatingOut
+            ? AnimationManager.EaseInOut(ANIMATION_DURATION - m_nAnimateTimer, m_fTauntPositionX, 1f,
                ANIMATION_DURATION)
-            : AnimationManager.EaseInOut(ANIMATION_DURATION - m_nAnimateTimer, 1 + m_nTauntPositionX, -1f,
+            : AnimationManager.EaseInOut(ANIMATION_DURATION - m_nAnimateTimer, 1 + m_fTauntPositionX, -1f,
                ANIMATION_DURATION);
 
          // The taunt's height is 0.72 when the score text is empty and 0.65 otherwise.
-         TauntText.transform.position = new Vector3(nTauntPositionX,
-            ScoreText.text.Equals(string.Empty) ? m_nTauntPositionYLose : m_nTauntPositionYWin,
+         TauntText.transform.position = new Vector3(fTauntPositionX,
+            ScoreText.text.Equals(string.Empty) ? m_fTauntPositionYLose : m_fTauntPositionYWin,
             TauntText.transform.position.z);
       }
 

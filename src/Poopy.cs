@@ -34,13 +34,13 @@ public class Poopy : MonoBehaviour {
     bool m_bFloating = false;
     float m_fFloatCounter = 0.0f;
     float m_fAmplitude = 0.0f;
-    float s_fAnimationMultiplier = 1.0f;
+    float m_fAnimationMultiplier = 1.0f;
     
     bool m_bInvincible = false;
     float m_fInvincibleCounter = 0f;
     float m_fInvincibleMeter = 0f;
     
-    float m_bHeight;
+    float m_fHeight;
 
     bool m_bFalling = false;
     bool m_bFell = false;
@@ -61,7 +61,7 @@ public class Poopy : MonoBehaviour {
     bool m_bDying = false;
     float m_fDieTimer = 0f;
     
-    float s_fDieAnimationMultiplier = 1.0f;
+    float m_fDieAnimationMultiplier = 1.0f;
     
     float m_fDieSpriteIndex = 0f;
 
@@ -80,12 +80,12 @@ public class Poopy : MonoBehaviour {
         }
         if (SkinManager.HasVar("ANIMATION_SPEED"))
         {
-            s_fAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
+            m_fAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
         if (SkinManager.HasVar("DIE_ANIMATION_SPEED"))
         {
             string sValue = SkinManager.GetVar("DIE_ANIMATION_SPEED");
-            s_fDieAnimationMultiplier = float.Parse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture);
+            m_fDieAnimationMultiplier = float.Parse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture);
         }
         if (SkinManager.HasVar("COIN_VALUE"))
         {
@@ -108,7 +108,7 @@ public class Poopy : MonoBehaviour {
         MessageRenderer.sortingOrder = 25;
         HideMessage();
 
-        m_bHeight = transform.position.y;
+        m_fHeight = transform.position.y;
         
         if (MainLogic.ShowSaveMe)
         {
@@ -139,7 +139,7 @@ public class Poopy : MonoBehaviour {
             m_fStepIndex = 0;
         }
 
-        m_fSpriteIndex += speed * s_fAnimationMultiplier;
+        m_fSpriteIndex += speed * m_fAnimationMultiplier;
         if (m_fSpriteIndex >= MoveAnimation.Length)
         {
             m_fSpriteIndex = 0;
@@ -178,12 +178,12 @@ public class Poopy : MonoBehaviour {
         {
             if (m_fDieTimer > 0)
             {
-                m_fDieTimer -= s_fDieAnimationMultiplier;
+                m_fDieTimer -= m_fDieAnimationMultiplier;
 
                 DeadPoopySprite.sprite = MoveAnimation[(int) m_fDieSpriteIndex];
                 if ((int) m_fDieSpriteIndex < MoveAnimation.Length - 1)
                 {
-                    m_fDieSpriteIndex = Mathf.Min(m_fDieSpriteIndex + s_fDieAnimationMultiplier, MoveAnimation.Length - 1);
+                    m_fDieSpriteIndex = Mathf.Min(m_fDieSpriteIndex + m_fDieAnimationMultiplier, MoveAnimation.Length - 1);
                 }
             }
             else
@@ -296,7 +296,7 @@ public class Poopy : MonoBehaviour {
         }
         if (!m_bDying)
         {
-            transform.position = new Vector3(transform.position.x, m_bHeight, transform.position.z);
+            transform.position = new Vector3(transform.position.x, m_fHeight, transform.position.z);
             transform.rotation = Quaternion.identity;
         }
     }

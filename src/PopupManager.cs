@@ -128,7 +128,7 @@ public class PopupManager : MonoBehaviour
     private static bool s_bShowLabelCoinIcon = false;
     private static bool s_bShowButtonCoinIcon = false;
     private static bool s_bAdjustPriceSize = false;
-    private static int m_sDefaultIndex = 0;
+    private static int s_nDefaultIndex = 0;
 
     private static int s_nIntroTimer = 0;
     private static int s_nOutroTimer = 0;
@@ -413,12 +413,12 @@ public class PopupManager : MonoBehaviour
 
             if ((Input.GetKey(KeyCode.Y) || Input.GetKey(KeyCode.Return)) && !s_bButtonPressed)
             {
-                Execute(m_sDefaultIndex);
+                Execute(s_nDefaultIndex);
             }
 
             if (Input.GetKey(KeyCode.N) && !s_bButtonPressed)
             {
-                Execute(1 - m_sDefaultIndex);
+                Execute(1 - s_nDefaultIndex);
             }
         }
     }
@@ -684,7 +684,7 @@ public class PopupManager : MonoBehaviour
     public static void ExecuteDefault()
     {
         if (!s_bButtonPressed)
-            instance.Execute(m_sDefaultIndex);
+            instance.Execute(s_nDefaultIndex);
     }
 
     private void Execute(int index)
@@ -981,7 +981,7 @@ public class PopupManager : MonoBehaviour
         s_bShowButtons = true;
         s_bAssert = false;
 
-	    m_sDefaultIndex = defaultIndex;
+	    s_nDefaultIndex = defaultIndex;
 		
 		instance.SetMessage(title, message, buttons, callbacks);
 		s_nIntroTimer = ANIMATION_DURATION;

@@ -47,7 +47,7 @@ public class PurchaseManager : MonoBehaviour, ISingletonManager {
 		return instance;
 	}
 
-	private Texture2D[] s_arrCoinTextures;
+	private Texture2D[] m_arrCoinTextures;
 	private Dictionary<string, PurchaseOffer> m_arrOffers;
 	
 	private bool m_bCustomOffersAdded = false;
@@ -60,7 +60,7 @@ public class PurchaseManager : MonoBehaviour, ISingletonManager {
 			DestroyImmediate(this);
 		}
 		
-		s_arrCoinTextures = new Texture2D[]{
+		m_arrCoinTextures = new Texture2D[]{
 			s_texSmallCoin,
 			s_texMediumCoin,
 			s_texLargeCoin
@@ -250,7 +250,7 @@ public class PurchaseManager : MonoBehaviour, ISingletonManager {
 	}
 	
 	public Texture2D GetCoinTexture(CoinSize size) {
-		return s_arrCoinTextures[(int)size];
+		return m_arrCoinTextures[(int)size];
 	}
 	
 	public void RefreshVars() {

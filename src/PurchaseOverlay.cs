@@ -34,8 +34,8 @@ public class PurchaseOverlay : BaseOverlay
 	private string m_strTitle = string.Empty;
 	private string m_strNextTitle = string.Empty;
 
-	private  float m_nFontSize; 
-	private  float m_nPadding;
+	private  float m_fFontSize; 
+	private  float m_fPadding;
 	
 	private Color m_backgroundColor;
 	
@@ -73,25 +73,25 @@ public class PurchaseOverlay : BaseOverlay
 	public override void ScreenResized ()
 	
 	{
-		m_nFontSize = Screen.height * 0.06f;
-		m_nPadding = Screen.height * 0.01f ;
+		m_fFontSize = Screen.height * 0.06f;
+		m_fPadding = Screen.height * 0.01f ;
 		
 		topBarRect = new Persistent<Rect>(new Rect (0,0, Screen.width * 0.73f, Screen.width * 0.16f));
-		backRect = new Persistent<Rect> (new Rect (m_nPadding * 0.2f , m_nPadding * 0.2f, 9*m_nPadding, 9 * m_nPadding));
-		addCoinsRect = new Persistent<Rect>(new Rect( Screen.width - 26*m_nPadding, m_nPadding, 25*m_nPadding,7 * m_nPadding));
+		backRect = new Persistent<Rect> (new Rect (m_fPadding * 0.2f , m_fPadding * 0.2f, 9*m_fPadding, 9 * m_fPadding));
+		addCoinsRect = new Persistent<Rect>(new Rect( Screen.width - 26*m_fPadding, m_fPadding, 25*m_fPadding,7 * m_fPadding));
 		
 		coinRect = new Persistent<Rect> (new Rect(addCoinsRect.Value.x, addCoinsRect.Value.y, addCoinsRect.Value.width, addCoinsRect.Value.height * 0.6f));
-		moreRect = new Persistent<Rect> (new Rect(addCoinsRect.Value.x + m_nPadding*3, addCoinsRect.Value.y + addCoinsRect.Value.height*0.6f,
+		moreRect = new Persistent<Rect> (new Rect(addCoinsRect.Value.x + m_fPadding*3, addCoinsRect.Value.y + addCoinsRect.Value.height*0.6f,
 		                                          addCoinsRect.Value.width, addCoinsRect.Value.height * 0.4f));
 		
-		titleRect = new Persistent<Rect> (new Rect(m_nPadding + backRect.Value.width ,m_nPadding, addCoinsRect.Value.x - backRect.Value.xMax, 8 * m_nPadding));
+		titleRect = new Persistent<Rect> (new Rect(m_fPadding + backRect.Value.width ,m_fPadding, addCoinsRect.Value.x - backRect.Value.xMax, 8 * m_fPadding));
 
 		m_arrRects = new Persistent<Rect>[] {backRect, titleRect, coinRect, addCoinsRect, topBarRect, moreRect};
 		m_arrInitialOffsets = new float[]{backRect.Value.min.y, titleRect.Value.min.y, coinRect.Value.min.y, 
 														addCoinsRect.Value.min.y, topBarRect.Value.min.y, moreRect.Value.min.y};
 		
 		m_topStyle = GuiSkin.GetStyle("TopBar");
-		m_topStyle.fontSize = (int)m_nFontSize;
+		m_topStyle.fontSize = (int)m_fFontSize;
 
 
 		m_titleStyle = GuiSkin.GetStyle("Title");
@@ -99,7 +99,7 @@ public class PurchaseOverlay : BaseOverlay
 		m_addCoinsStyle = GuiSkin.GetStyle("AddCoins");
 		m_addCoinsStyle.wordWrap = true;
 		
-		m_addCoinsStyle.padding.bottom = m_addCoinsStyle.padding.top = (int)(m_nPadding * 0.3f);
+		m_addCoinsStyle.padding.bottom = m_addCoinsStyle.padding.top = (int)(m_fPadding * 0.3f);
 		m_addCoinsStyle.padding.left = m_addCoinsStyle.padding.right = 0;
 		m_addCoinsStyle.alignment = TextAnchor.MiddleCenter;
 		
@@ -140,11 +140,11 @@ public class PurchaseOverlay : BaseOverlay
 		/////////////////////////////////////////
 		if (m_strTitle.Length > TITLE_LENGTH_THRESHOLD)
 		{	
-			m_titleStyle.fontSize = (int)(m_nFontSize * (float)TITLE_LENGTH_THRESHOLD/(float)m_strTitle.Length);
+			m_titleStyle.fontSize = (int)(m_fFontSize * (float)TITLE_LENGTH_THRESHOLD/(float)m_strTitle.Length);
 		}
 		else
 		{
-			m_titleStyle.fontSize = (int)m_nFontSize;
+			m_titleStyle.fontSize = (int)m_fFontSize;
 		}
 		
 		GUI.color = Color.white;
@@ -164,9 +164,9 @@ public class PurchaseOverlay : BaseOverlay
 		}
 
 		
-		bool m_bDisableHighlight = false;
+		bool bDisableHighlight = false;
 		
-		if (!m_bDisableHighlight)
+		if (!bDisableHighlight)
 		{
 			if (m_nNotTimer > 0 || m_nHighlightTimer > 0)
 			{
@@ -181,11 +181,11 @@ public class PurchaseOverlay : BaseOverlay
 			float highlightAnimation = (float)m_nHighlightTimer/HIGHLIGHT_TIMER;
 			highlightAnimation = (1/2.0f - Mathf.Abs(highlightAnimation - 1/2.0f))* 0.5f;
 			
-			m_addCoinsStyle.fontSize = (int) (m_nFontSize * 0.5f * (1 + highlightAnimation) );
+			m_addCoinsStyle.fontSize = (int) (m_fFontSize * 0.5f * (1 + highlightAnimation) );
 		}
 		else
 		{
-			m_addCoinsStyle.fontSize =  (int)(m_nFontSize * 0.7f);
+			m_addCoinsStyle.fontSize =  (int)(m_fFontSize * 0.7f);
 		}
 
 		if (GUI.Button(addCoinsRect.Value, string.Empty, m_titleStyle))
@@ -196,7 +196,7 @@ public class PurchaseOverlay : BaseOverlay
 	
 		GuiManager.ShadowLabel(coinRect.Value, new GUIContent(UserManager.GetCoins().ToString(),
 																m_addCoinsTexture), m_addCoinsStyle, GuiManager.ShadowType.Small);
-		m_titleStyle.fontSize = (int)(m_nFontSize * 0.3f);
+		m_titleStyle.fontSize = (int)(m_fFontSize * 0.3f);
 
 		GUI.color = new Color (1f, 1f, 1f, 0.5f);
 

@@ -39,7 +39,7 @@ public class ScreenManager : MonoBehaviour
     private int m_nFadeTimer = 0;
     private bool m_bAnimatingOut = false;
 
-    private static float m_fOverlayCounter = ConstantManager.OVERLAY_DELAY/10f;
+    private static float s_fOverlayCounter = ConstantManager.OVERLAY_DELAY/10f;
 
     private float m_fCurrentHeight;
     private float m_fCurrentWidth;
@@ -233,15 +233,15 @@ public class ScreenManager : MonoBehaviour
 
         if(ConstantManager.MARKETING_OVERLAY_TYPE == "Stickeez")
         {
-            m_fOverlayCounter -= Mathf.Clamp01(Time.smoothDeltaTime * 60);
-            if(m_fOverlayCounter < 0 )
+            s_fOverlayCounter -= Mathf.Clamp01(Time.smoothDeltaTime * 60);
+            if(s_fOverlayCounter < 0 )
             {
                 if (MarketingManager.GetInstance().IsOverlayShowing())
                     MarketingManager.GetInstance().HideOverlay();
                 else
                     MarketingManager.GetInstance().ShowOverlay();
 
-                m_fOverlayCounter = ConstantManager.OVERLAY_DELAY;
+                s_fOverlayCounter = ConstantManager.OVERLAY_DELAY;
             }
         }
         
