@@ -14,7 +14,7 @@ using UnityEngine;
 public class SettingsScreen : BaseMenu
 {
    /// <summary>
-   /// Measured in seconds, against m_nTime, which adds up Time.deltaTime.
+   /// Measured in seconds, against m_fTime, which adds up Time.deltaTime.
    /// </summary>
    private int m_nAnimationDuration = 2;
 
@@ -24,16 +24,13 @@ public class SettingsScreen : BaseMenu
 
    private Rect m_userLabelRect;
    private Rect m_userRect;
-   /// <summary>
-   /// The lang rects hold the total-time row drawn in OnGUI, whatever their names say.
-   /// </summary>
-   private Rect m_langLabelRect;
-   private Rect m_langRect;
+   private Rect m_timeLabelRect;
+   private Rect m_timeRect;
 
    private Rect m_labelIdRect;
    private Rect m_dataIdRect;
-   private Rect m_labelLangRect;
-   private Rect m_dataLangRect;
+   private Rect m_labelTimeRect;
+   private Rect m_dataTimeRect;
    private Rect m_labelDistanceRect;
    private Rect m_distanceRect;
    private Rect m_distanceLabelAnimRect;
@@ -47,14 +44,14 @@ public class SettingsScreen : BaseMenu
    private string m_strDistanceLabel;
    private string m_strDistance;
 
-   private float m_nTime;
+   private float m_fTime;
    private bool  m_bAnimateOut;
    private int   m_nGodModeCounter;
 
 
    public void Awake()
    {
-      m_nTime = 0;
+      m_fTime = 0;
       m_strLabel = "TXT_MENU_SETTINGS".L();
 
       base.Awake();
@@ -69,8 +66,8 @@ public class SettingsScreen : BaseMenu
 
       // Rows sit at 20/24%, 30/34% and 40/44% of screen height. On a 1280-pixel-high screen the
       // time label is at y 256 and its value at y 307.2.
-      m_langLabelRect = new Rect(Screen.width * .3f, Screen.height * .2f, Screen.width * .4f, Screen.height * .1f);
-      m_langRect      = new Rect(Screen.width * .3f, Screen.height * .24f, Screen.width * .4f, Screen.height * .1f);
+      m_timeLabelRect = new Rect(Screen.width * .3f, Screen.height * .2f, Screen.width * .4f, Screen.height * .1f);
+      m_timeRect      = new Rect(Screen.width * .3f, Screen.height * .24f, Screen.width * .4f, Screen.height * .1f);
       m_labelDistanceRect = new Rect(Screen.width * .3f, Screen.height * .3f, Screen.width * .4f, Screen.height * .1f);
 
       m_distanceRect      = new Rect(Screen.width * .3f, Screen.height * .34f, Screen.width * .34f, Screen.height * .1f);
@@ -133,38 +130,38 @@ public class SettingsScreen : BaseMenu
 
    public override void Update()
    {
-      m_nTime += Time.deltaTime;
+      m_fTime += Time.deltaTime;
 
-      // Once m_nTime reaches the duration, the rects stop updating and keep their last eased
+      // Once m_fTime reaches the duration, the rects stop updating and keep their last eased
       // values until AnimateOut resets the clock.
-      if (m_nTime < m_nAnimationDuration)
+      if (m_fTime < m_nAnimationDuration)
       {
          // The ID and distance rows enter from the left. On a 1000-pixel-wide screen, the label at
          // x 300 starts at -1000 with a change of 1300 and lands on 300. Going out, the change is
          // one screen width.
-         m_labelIdRect = new Rect(Util.ElasticEaseOut(m_nTime, m_bAnimateOut ? m_userLabelRect.x : -Screen.width, m_bAnimateOut ? Screen.width : (m_userLabelRect.x + Screen.width), m_nAnimationDuration),
+         m_labelIdRect = new Rect(Util.ElasticEaseOut(m_fTime, m_bAnimateOut ? m_userLabelRect.x : -Screen.width, m_bAnimateOut ? Screen.width : (m_userLabelRect.x + Screen.width), m_nAnimationDuration),
             m_userLabelRect.y, m_userLabelRect.width,
             m_userLabelRect.height);
 
-         m_dataIdRect = new Rect(Util.ElasticEaseOut(m_nTime, m_bAnimateOut ? m_userRect.x : -Screen.width, m_bAnimateOut ? Screen.width : (m_userRect.x + Screen.width), m_nAnimationDuration),
+         m_dataIdRect = new Rect(Util.ElasticEaseOut(m_fTime, m_bAnimateOut ? m_userRect.x : -Screen.width, m_bAnimateOut ? Screen.width : (m_userRect.x + Screen.width), m_nAnimationDuration),
             m_userRect.y, m_userRect.width,
             m_userRect.height);
 
          // The time row moves the other way. It enters from x plus the screen width with a change
          // of minus that width, and going out its change is x plus the width.
-         m_labelLangRect = new Rect(Util.ElasticEaseOut(m_nTime, m_bAnimateOut ? m_langLabelRect.x : m_langLabelRect.x + Screen.width, m_bAnimateOut ? m_langLabelRect.x + Screen.width : -Screen.width, m_nAnimationDuration),
-            m_langLabelRect.y, m_langLabelRect.width,
-            m_langLabelRect.height);
+         m_labelTimeRect = new Rect(Util.ElasticEaseOut(m_fTime, m_bAnimateOut ? m_timeLabelRect.x : m_timeLabelRect.x + Screen.width, m_bAnimateOut ? m_timeLabelRect.x + Screen.width : -Screen.width, m_nAnimationDuration),
+            m_timeLabelRect.y, m_timeLabelRect.width,
+            m_timeLabelRect.height);
 
-         m_dataLangRect = new Rect(Util.ElasticEaseOut(m_nTime, m_bAnimateOut ? m_langRect.x : m_langRect.x + Screen.width, m_bAnimateOut ? m_langRect.x + Screen.width : -Screen.width, m_nAnimationDuration),
-            m_langRect.y, m_langRect.width,
-            m_langRect.height);
+         m_dataTimeRect = new Rect(Util.ElasticEaseOut(m_fTime, m_bAnimateOut ? m_timeRect.x : m_timeRect.x + Screen.width, m_bAnimateOut ? m_timeRect.x + Screen.width : -Screen.width, m_nAnimationDuration),
+            m_timeRect.y, m_timeRect.width,
+            m_timeRect.height);
 
-         m_distanceLabelAnimRect = new Rect(Util.ElasticEaseOut(m_nTime, m_bAnimateOut ? m_labelDistanceRect.x : -Screen.width, m_bAnimateOut ? Screen.width : (m_labelDistanceRect.x + Screen.width), m_nAnimationDuration),
+         m_distanceLabelAnimRect = new Rect(Util.ElasticEaseOut(m_fTime, m_bAnimateOut ? m_labelDistanceRect.x : -Screen.width, m_bAnimateOut ? Screen.width : (m_labelDistanceRect.x + Screen.width), m_nAnimationDuration),
             m_labelDistanceRect.y, m_labelDistanceRect.width,
             m_labelDistanceRect.height);
 
-         m_distanceAnimRect = new Rect(Util.ElasticEaseOut(m_nTime, m_bAnimateOut ? m_distanceRect.x : -Screen.width, m_bAnimateOut ? Screen.width : m_distanceRect.x + Screen.width, m_nAnimationDuration),
+         m_distanceAnimRect = new Rect(Util.ElasticEaseOut(m_fTime, m_bAnimateOut ? m_distanceRect.x : -Screen.width, m_bAnimateOut ? Screen.width : m_distanceRect.x + Screen.width, m_nAnimationDuration),
             m_distanceRect.y, m_distanceRect.width,
             m_distanceRect.height);      }
 
@@ -179,7 +176,7 @@ public class SettingsScreen : BaseMenu
    public override void AnimateOut(ButtonCallback cbAnimateOut)
    {
       m_bAnimateOut = true;
-      m_nTime       = 0;
+      m_fTime       = 0;
 
       base.AnimateOut(cbAnimateOut);
    }
@@ -191,8 +188,8 @@ public class SettingsScreen : BaseMenu
       GUI.color = Color.white;
       GUI.Label(m_labelIdRect, m_strIdLabel, m_labelStyle);
       GUI.Label(m_dataIdRect, m_strUserId, m_dataStyle);
-      GUI.Label(m_labelLangRect, m_strTimeLabel, m_labelStyle);
-      GUI.Label(m_dataLangRect, m_strTimeData, m_dataStyle);
+      GUI.Label(m_labelTimeRect, m_strTimeLabel, m_labelStyle);
+      GUI.Label(m_dataTimeRect, m_strTimeData, m_dataStyle);
       GUI.Label(m_distanceLabelAnimRect, m_strDistanceLabel, m_labelStyle);
 
       // Each click on the distance text adds one to the counter, and Update turns god mode on
