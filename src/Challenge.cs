@@ -55,13 +55,13 @@ public class Challenge
 	{
 		if(ChallengeCarousel.SelectedId == Id)
 		{
-			OrderedDictionary hashtable = ChallengeManager.GetInstance().GetChallenges();
+			OrderedDictionary challenges = ChallengeManager.GetInstance().GetChallenges();
 				
-			if(hashtable.Count > (Index + 1))
+			if(challenges.Count > (Index + 1))
 			{
-				ChallengeCarousel.SelectedId = (hashtable[Index+1] as Challenge).Id;
+				ChallengeCarousel.SelectedId = (challenges[Index+1] as Challenge).Id;
 				
-				(hashtable[Index+1] as Challenge).Unlocked = true;
+				(challenges[Index+1] as Challenge).Unlocked = true;
 			}
 		}
 		

@@ -148,11 +148,11 @@ public class ChallengeManager : MonoBehaviour
 		    return a > b ? 1 : a < b ? -1 : 0;
 	    });
 
-	    foreach(Challenge dict in unsortedChallenges)
+	    foreach(Challenge challenge in unsortedChallenges)
 	    {
-		    if(dict != null)
+		    if(challenge != null)
 		    {
-				m_arrChallenges.Add(dict.Id, dict);
+				m_arrChallenges.Add(challenge.Id, challenge);
 			}
 	    }
         

@@ -117,10 +117,10 @@ public class LevelGenerator : MonoBehaviour {
 
 	public void AddText(string text, float period = 0)
 	{
-		var goObj = Instantiate(TextTemplate) as LevelElement;
-		goObj.Period = period;
-		goObj.Text = text;
-		goObj.Init();
+		var element = Instantiate(TextTemplate) as LevelElement;
+		element.Period = period;
+		element.Text = text;
+		element.Init();
 	}
 
 	public void AddElements(LevelElement.ElementType[] types, float period = 0)
@@ -129,17 +129,17 @@ public class LevelGenerator : MonoBehaviour {
 		{
 			if (types[i] == LevelElement.ElementType.Obstacle)
 			{
-				var goObj = Instantiate(ObstacleTemplate) as LevelElement;
-				goObj.Period = period;
-				goObj.Offset = Lanes[i];
-                goObj.Init();
+				var element = Instantiate(ObstacleTemplate) as LevelElement;
+				element.Period = period;
+				element.Offset = Lanes[i];
+                element.Init();
 			}
 			else if (types[i] == LevelElement.ElementType.Coin)
 			{
-                var goObj = Instantiate(CoinTemplate) as LevelElement;
-				goObj.Period = period;
-				goObj.Offset = Lanes[i];
-                goObj.Init();
+                var element = Instantiate(CoinTemplate) as LevelElement;
+				element.Period = period;
+				element.Offset = Lanes[i];
+                element.Init();
 			}
 		}
 	}

@@ -170,9 +170,9 @@ public class PurchaseOverlay : BaseOverlay
 		{
 			if (m_nNotTimer > 0 || m_nHighlightTimer > 0)
 			{
-				float temp = Mathf.PingPong (Time.time, 1.0f);
+				float pulse = Mathf.PingPong (Time.time, 1.0f);
 
-				GUI.color = new Color(1, temp, temp, 1.0f);
+				GUI.color = new Color(1, pulse, pulse, 1.0f);
 			}
 		}
 

@@ -45,7 +45,7 @@ public class ToolOverlay : BaseOverlay
 	{		
 		float fButtonSize = Screen.width * 0.18f;
 		float fButtonSpacing = (Screen.width * 0.5f - 2.5f * fButtonSize)*0.33f;
-		Rect temp = new Rect(fButtonSpacing, Screen.height - fButtonSize - fButtonSpacing, fButtonSize, fButtonSize);
+		Rect buttonRect = new Rect(fButtonSpacing, Screen.height - fButtonSize - fButtonSpacing, fButtonSize, fButtonSize);
 		
 		List<Persistent<Rect>> leftButtons = new List<Persistent<Rect>>();
 		List<Persistent<Rect>> rightButtons = new List<Persistent<Rect>>();
@@ -53,13 +53,13 @@ public class ToolOverlay : BaseOverlay
 		
 		for(int i = 0; i < 5; i++)
 		{
-			Rect temp2 = new Rect(temp.x + i * (temp.width + fButtonSpacing), temp.y, temp.width, temp.height);
-			Rect temp3 = new Rect(Screen.width - fButtonSpacing - (i+1) * (temp.width + fButtonSpacing), temp.y, temp.width, temp.height);
+			Rect leftRect = new Rect(buttonRect.x + i * (buttonRect.width + fButtonSpacing), buttonRect.y, buttonRect.width, buttonRect.height);
+			Rect rightRect = new Rect(Screen.width - fButtonSpacing - (i+1) * (buttonRect.width + fButtonSpacing), buttonRect.y, buttonRect.width, buttonRect.height);
 
-			leftButtons.Add(new Persistent<Rect>(temp2));
-			rightButtons.Add(new Persistent<Rect>(temp3));
-			initialOffsets.Add(temp2.yMin);
-			initialOffsets.Add(temp3.yMin);
+			leftButtons.Add(new Persistent<Rect>(leftRect));
+			rightButtons.Add(new Persistent<Rect>(rightRect));
+			initialOffsets.Add(leftRect.yMin);
+			initialOffsets.Add(rightRect.yMin);
 		}
 		m_arrLeftButtons = leftButtons.ToArray();
 		m_arrRightButtons = rightButtons.ToArray();

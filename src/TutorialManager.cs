@@ -88,31 +88,31 @@ public class TutorialManager : MonoBehaviour
 	{
 		instance = null;
 
-		List<TutorialAction> _temp = new List<TutorialAction>();
+		List<TutorialAction> actions = new List<TutorialAction>();
 
-		_temp.Add(
+		actions.Add(
 			new TutorialAction(TutorialActionType.SpawnElements, 100, new LevelElement.ElementType[] {LevelElement.ElementType.None, LevelElement.ElementType.None, LevelElement.ElementType.Coin}));
-		_temp.Add(new TutorialAction(TutorialActionType.ShowOverlay, 10, 2.0f * 1.0f/3.0f));
-		_temp.Add(new TutorialAction(TutorialActionType.WaitChangeLane, 100, 2));
+		actions.Add(new TutorialAction(TutorialActionType.ShowOverlay, 10, 2.0f * 1.0f/3.0f));
+		actions.Add(new TutorialAction(TutorialActionType.WaitChangeLane, 100, 2));
 
 
-		_temp.Add(
+		actions.Add(
 			new TutorialAction(TutorialActionType.SpawnElements, 100, new LevelElement.ElementType[] {LevelElement.ElementType.Obstacle, LevelElement.ElementType.None, LevelElement.ElementType.Obstacle}));
 		
-		_temp.Add(new TutorialAction(TutorialActionType.ShowOverlay, 10, 1.0f * 1.0f/3.0f));
+		actions.Add(new TutorialAction(TutorialActionType.ShowOverlay, 10, 1.0f * 1.0f/3.0f));
 		
-		_temp.Add(new TutorialAction(TutorialActionType.WaitChangeLane, 100, 1));
+		actions.Add(new TutorialAction(TutorialActionType.WaitChangeLane, 100, 1));
 
 		
 
-		_temp.Add(
+		actions.Add(
 			new TutorialAction(TutorialActionType.SpawnElements, 100, new LevelElement.ElementType[] {LevelElement.ElementType.Coin, LevelElement.ElementType.Obstacle, LevelElement.ElementType.Obstacle}));
 				
-		_temp.Add(new TutorialAction(TutorialActionType.ShowOverlay, 10, 0.0f));
+		actions.Add(new TutorialAction(TutorialActionType.ShowOverlay, 10, 0.0f));
 
-		_temp.Add(new TutorialAction(TutorialActionType.WaitChangeLane, 100, 0));
+		actions.Add(new TutorialAction(TutorialActionType.WaitChangeLane, 100, 0));
 
-		TutorialActions = _temp;
+		TutorialActions = actions;
 
 		Step = 0;
 	}
