@@ -84,8 +84,6 @@ public class AchievementCarousel : BaseCarousel
                 continue;
             }
 
-            bool bFBAchievement = data.Target.StartsWith("FB");        
-            bool bGPlusAchievement = data.Target.StartsWith("G+");
             bool bGameCenterAchievement = data.Target.StartsWith("GC");
 
             if(!bGameCenterAchievement)

@@ -54,8 +54,6 @@ public class MainLogic : BaseScreen {
         GameObject goOverlay = OverlayManager.GetInstance().GetOverlay("PurchaseOverlay");
         m_purchaseOverlay = goOverlay.GetComponent<PurchaseOverlay>();
 
-        bool bPauseButton = true;
-
         OverlayManager.GetInstance().SetVisible(false, "ToolOverlay");
 
         Camera.main.backgroundColor= ConstantManager.BK_COLORS[0];
@@ -70,7 +68,7 @@ public class MainLogic : BaseScreen {
         }
         Reset = true;
 
-        m_purchaseOverlay.SetPauseButton(bPauseButton);
+        m_purchaseOverlay.SetPauseButton(true);
 
 		if (TutorialMode)
 		{

@@ -118,9 +118,7 @@ public class NotificationManager : MonoBehaviour, ISingletonManager {
             
             case NotificationType.Coins:
                 if(additionalData.ContainsKey("value")) {
-                    string strMessage = (string)additionalData["value"];
-                    int nPrice = int.Parse(strMessage);
-                    instance.m_nCoinReward = nPrice;
+                    instance.m_nCoinReward = int.Parse((string)additionalData["value"]);
                 }
                 goto case NotificationType.Info;
                 

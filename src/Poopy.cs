@@ -76,7 +76,7 @@ public class Poopy : MonoBehaviour {
     {
         if (SkinManager.HasVar("ANIMATION"))
         {
-            AnimationType = (Poopy.Animation) (int) System.Enum.Parse(typeof(Poopy.Animation), SkinManager.GetVar("ANIMATION"));
+            AnimationType = (Poopy.Animation) System.Enum.Parse(typeof(Poopy.Animation), SkinManager.GetVar("ANIMATION"));
         }
         if (SkinManager.HasVar("ANIMATION_SPEED"))
         {
@@ -84,8 +84,7 @@ public class Poopy : MonoBehaviour {
         }
         if (SkinManager.HasVar("DIE_ANIMATION_SPEED"))
         {
-            string sValue = SkinManager.GetVar("DIE_ANIMATION_SPEED");
-            m_fDieAnimationMultiplier = float.Parse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture);
+            m_fDieAnimationMultiplier = float.Parse(SkinManager.GetVar("DIE_ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
         if (SkinManager.HasVar("COIN_VALUE"))
         {
@@ -290,8 +289,6 @@ public class Poopy : MonoBehaviour {
         }
         else
         {
-            float fLeftAlpha = ALPHA_OFFSET + Mathf.Clamp01(ALPHA_OFFSET + RotatingBackground.Speed.y * 2);
-            float fRightAlpha = Mathf.Clamp01(ALPHA_OFFSET - RotatingBackground.Speed.y * 2);
             PoopySprite.color = PoopyColor;
         }
         if (!m_bDying)

@@ -140,7 +140,7 @@ public class PurchaseOverlay : BaseOverlay
 		/////////////////////////////////////////
 		if (m_strTitle.Length > TITLE_LENGTH_THRESHOLD)
 		{	
-			m_titleStyle.fontSize = (int)(m_fFontSize * (float)TITLE_LENGTH_THRESHOLD/(float)m_strTitle.Length);
+			m_titleStyle.fontSize = (int)(m_fFontSize * (float)TITLE_LENGTH_THRESHOLD/m_strTitle.Length);
 		}
 		else
 		{

@@ -13,19 +13,17 @@ public class RotatingBackground : MonoBehaviour {
 
         if (SkinManager.HasTexture("background"))
         {
-            Material rightMaterial = RightCylinder.material;
             Texture texture = SkinManager.GetTexture("background");
             renderer.material.mainTexture = texture;
             CeilingCylinder.material.mainTexture = texture;
             LeftCylinder.material.mainTexture = texture;
-            rightMaterial.mainTexture = texture;
+            RightCylinder.material.mainTexture = texture;
         }
         if (SkinManager.HasTexture("wall"))
         {
-            Material rightMaterial = RightCylinder.material;
             Texture texture = SkinManager.GetTexture("wall");
             LeftCylinder.material.mainTexture = texture;
-            rightMaterial.mainTexture = texture;
+            RightCylinder.material.mainTexture = texture;
         }
         if (SkinManager.HasTexture("horizon"))
         {

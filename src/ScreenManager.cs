@@ -330,7 +330,6 @@ public class ScreenManager : MonoBehaviour
         if (m_currentScreen == null)
             return;
 
-        bool bInGame = m_currentScreen != null && m_currentScreen.InGame();
         Sprite ret = null;
         if (ret == null)
             return;
