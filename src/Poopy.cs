@@ -454,10 +454,10 @@ public class Poopy : MonoBehaviour {
     
     void SetWrongAction()
     {
-        MainLogic.BlockInput(70);
+        MainLogic.BlockInput(STANDARD_DURATION);
         ShowMessage("Ouch!");
         m_bDying = true;
-        m_nRedFlashDuration = 70;
+        m_nRedFlashDuration = STANDARD_DURATION;
         SetDead(true);
         SetJumping(true);
         Handheld.Vibrate();
@@ -525,7 +525,7 @@ public class Poopy : MonoBehaviour {
     public void ShowMessage(string text, int multiplier)
     {
         m_bMessageShow = true;
-        m_fMessageDuration = 70 * multiplier;
+        m_fMessageDuration = STANDARD_DURATION * multiplier;
         m_fMessageTimer = 0.0f;
         Message.transform.localScale = new Vector3(MESSAGE_HIDE_SCALE, MESSAGE_HIDE_SCALE, 1f);
         Message.GetComponent<TextMesh>().text = text;
@@ -536,7 +536,7 @@ public class Poopy : MonoBehaviour {
     {
         m_bMessageShow = false;
 		m_bTutorialMessageShow = false;
-        m_fMessageDuration = 70;
+        m_fMessageDuration = STANDARD_DURATION;
         m_fMessageTimer = 0.0f;
         Message.transform.localScale = new Vector3(MESSAGE_SHOW_SCALE, MESSAGE_SHOW_SCALE, 1f);
     }

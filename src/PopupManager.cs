@@ -430,7 +430,7 @@ public class PopupManager : MonoBehaviour
             Color alpha = Color.white;
             Color dimmerColor = Color.black;
 
-            GUI.depth = -1000;
+            GUI.depth = (int)ConstantManager.GUIDepth.POPUP;
 
             if (s_nIntroTimer > 0)
             {
@@ -1125,7 +1125,7 @@ public class PopupManager : MonoBehaviour
         DiskRight.angle = 180f;
         DiskLeft.angle = 0f;
         
-        DiskRight.depth = DiskLeft.depth = -1001;
+        DiskRight.depth = DiskLeft.depth = (int)ConstantManager.GUIDepth.POPUP_TIMER;
 
         DiskRight.transform.position = (Vector2)s_messageLeftRect.center + new Vector2(s_messageLeftRect.height * 0.005f, s_messageLeftRect.height * 0.005f);
         DiskLeft.transform.position = (Vector2)s_messageLeftRect.center + new Vector2(-s_messageLeftRect.height * 0.005f, s_messageLeftRect.height * 0.005f);
