@@ -1,12 +1,6 @@
 /*
  * Declares the native dialog modes: a web view or a fast app-switch share.
  */
-#region
-
-using NativeDialogModes;
-
-#endregion
-
 namespace NativeDialogModes
 {
    public enum eModes
