@@ -57,7 +57,7 @@ public class PopupManager : MonoBehaviour
 
     public Texture2D CustomIcon;
     
-    private static PopupType s_objType;
+    private static PopupType s_popupType;
 
     private static Rect s_popupRect;
     
@@ -116,9 +116,9 @@ public class PopupManager : MonoBehaviour
     private static Rect s_transitMessageRightRect;
     private static Rect s_transitMessageLeftRect;
     private object[] m_arrSetMessageParams;
-    private static float s_nTextOffset;
+    private static float s_fTextOffset;
 
-    private static float s_nPopupRectHeightPadded;
+    private static float s_fPopupRectHeightPadded;
     private static Rect s_pointRect;
     private static bool s_bIsShowing;
     private static bool s_bIsHiding;
@@ -324,15 +324,15 @@ public class PopupManager : MonoBehaviour
 
         s_dimmerRect = new Rect(-10, -10, screenWidth + 20, screenHeight + 20);
         
-        s_nPopupRectHeightPadded = s_popupRect.height - 2 * padding;
+        s_fPopupRectHeightPadded = s_popupRect.height - 2 * padding;
 
-        s_titleRect = s_fixedTitleRect = new Rect(s_popupRect.x + padding, s_popupRect.y + padding, s_popupRect.width - 2 * padding, s_nPopupRectHeightPadded * 0.1f);
-        s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.01f * s_nPopupRectHeightPadded, s_titleRect.width, s_nPopupRectHeightPadded * 0.5f);
+        s_titleRect = s_fixedTitleRect = new Rect(s_popupRect.x + padding, s_popupRect.y + padding, s_popupRect.width - 2 * padding, s_fPopupRectHeightPadded * 0.1f);
+        s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.01f * s_fPopupRectHeightPadded, s_titleRect.width, s_fPopupRectHeightPadded * 0.5f);
 
-        s_messageFullRect = new Rect(s_titleRect.x, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.01f, s_titleRect.width, s_nPopupRectHeightPadded * 0.7f);
+        s_messageFullRect = new Rect(s_titleRect.x, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.01f, s_titleRect.width, s_fPopupRectHeightPadded * 0.7f);
 
-        s_messageRightRect = new Rect(s_titleRect.center.x, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.01f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
-        s_messageLeftRect = new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.3f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.01f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
+        s_messageRightRect = new Rect(s_titleRect.center.x, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.01f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
+        s_messageLeftRect = new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.3f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.01f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
 
         m_messageStyle = new GUIStyle();
         m_titleStyle = new GUIStyle();
@@ -560,7 +560,7 @@ public class PopupManager : MonoBehaviour
 
         GuiManager.ShadowLabel(s_transitTitleRect, new GUIContent(m_strTitle), m_titleStyle, GuiManager.ShadowType.Small);
 
-        if(s_objType == PopupType.TIMED) return;
+        if(s_popupType == PopupType.TIMED) return;
 
         if (m_arrMessageIcons == null || m_arrMessageIcons.Count == 0)
         {
@@ -625,7 +625,7 @@ public class PopupManager : MonoBehaviour
             }
         }
 
-        if (s_objType == PopupType.SPECIAL_BUY)
+        if (s_popupType == PopupType.SPECIAL_BUY)
         {
             GUI.DrawTexture(new Rect(s_messageRect.x + s_messageRect.width * 0.58f, s_messageRect.y - s_messageRect.height * 0.1f, s_messageRect.height * 0.6f, s_messageRect.height * 0.6f), MessageCoinIcon);
             GUI.DrawTexture(new Rect(s_messageRightRect.x + s_messageRightRect.width * 0.64f, s_messageRightRect.y + s_messageRightRect.height * 0.38f, s_messageRightRect.height * 0.2f, s_messageRightRect.height * 0.2f), MessageCoinIcon);
@@ -656,7 +656,7 @@ public class PopupManager : MonoBehaviour
         }
         else if (m_arrButtonStrings.Length == 2)
         {
-            bool timed = s_objType == PopupType.TIMED;
+            bool timed = s_popupType == PopupType.TIMED;
 
             if (!timed)
             {
@@ -758,12 +758,12 @@ public class PopupManager : MonoBehaviour
         
         int nLines = m_arrMessage.Count > 0 ? m_arrMessage[m_arrMessage.Count - 1].Split(new char[] { '\n' }).Length : 0;
 
-        s_nTextOffset = s_objType == PopupType.DEFAULT || s_objType == PopupType.SPECIAL_BUY ? 0 : (nLines > 2 || nLines == 0) ? 0 : s_messageFullRect.height * 0.4f / (nLines);
+        s_fTextOffset = s_popupType == PopupType.DEFAULT || s_popupType == PopupType.SPECIAL_BUY ? 0 : (nLines > 2 || nLines == 0) ? 0 : s_messageFullRect.height * 0.4f / (nLines);
         s_arrOffsetRects = new Rect[] 
         {
-            new Rect(s_messageLeftRect.x, s_messageLeftRect.y + s_nTextOffset * 0.2f, s_messageLeftRect.width, s_messageLeftRect.height),
-            new Rect(s_messageRightRect.x, s_messageRightRect.y + s_nTextOffset * 0.2f, s_messageRightRect.width, s_messageRightRect.height),
-            new Rect(s_messageRect.x, s_messageRect.y + s_nTextOffset * 0.4f, s_messageRect.width, s_messageRect.height)
+            new Rect(s_messageLeftRect.x, s_messageLeftRect.y + s_fTextOffset * 0.2f, s_messageLeftRect.width, s_messageLeftRect.height),
+            new Rect(s_messageRightRect.x, s_messageRightRect.y + s_fTextOffset * 0.2f, s_messageRightRect.width, s_messageRightRect.height),
+            new Rect(s_messageRect.x, s_messageRect.y + s_fTextOffset * 0.4f, s_messageRect.width, s_messageRect.height)
         };
         
         if (m_arrMessage.Count > 0)
@@ -784,7 +784,7 @@ public class PopupManager : MonoBehaviour
 
         m_messageStyle.padding.bottom = m_messageStyle.padding.top = 0;
 
-        m_halfMessageStyle.padding.bottom = m_halfMessageStyle.padding.top = (s_bAdjustPriceSize && s_objType != PopupType.ACHIEVEMENT) ? (30 * Screen.height / 800) : 0;
+        m_halfMessageStyle.padding.bottom = m_halfMessageStyle.padding.top = (s_bAdjustPriceSize && s_popupType != PopupType.ACHIEVEMENT) ? (30 * Screen.height / 800) : 0;
     }
 
     private Texture2D TextureFromEnum(IconType type)
@@ -876,79 +876,79 @@ public class PopupManager : MonoBehaviour
 
         s_bAdjustPriceSize = count < 2;
 
-		s_objType = type;
+		s_popupType = type;
 			
-		switch(s_objType)
+		switch(s_popupType)
 		{
 		    case PopupType.FACEBOOK_INVITE:
-			    s_messageLeftRect = new Rect(s_titleRect.x + s_nPopupRectHeightPadded * 0.1f, s_titleRect.yMax + s_messageFullRect.height * 0.2f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
-			    s_messageRightRect = new Rect(s_messageLeftRect.xMax + s_nPopupRectHeightPadded * 0.05f, s_messageLeftRect.y, s_messageFullRect.xMax - (s_messageLeftRect.xMax + s_nPopupRectHeightPadded * 0.05f), s_messageLeftRect.height);
+			    s_messageLeftRect = new Rect(s_titleRect.x + s_fPopupRectHeightPadded * 0.1f, s_titleRect.yMax + s_messageFullRect.height * 0.2f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
+			    s_messageRightRect = new Rect(s_messageLeftRect.xMax + s_fPopupRectHeightPadded * 0.05f, s_messageLeftRect.y, s_messageFullRect.xMax - (s_messageLeftRect.xMax + s_fPopupRectHeightPadded * 0.05f), s_messageLeftRect.height);
 			    float yPos = Mathf.Max(s_messageLeftRect.yMax, s_messageRightRect.yMax);
 			    s_messageRect = new Rect(s_titleRect.x, yPos, s_titleRect.width, s_messageFullRect.yMax - yPos);
 			    break;
 		    case PopupType.PUSH_NOTIFICATION:
-			    s_messageLeftRect = new Rect(s_titleRect.x, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.1f, s_titleRect.width, s_nPopupRectHeightPadded * 0.1f);
-			    s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + 0.05f * s_nPopupRectHeightPadded, s_titleRect.width, s_messageFullRect.yMax - (s_messageLeftRect.yMax + s_nPopupRectHeightPadded * 0.05f));
+			    s_messageLeftRect = new Rect(s_titleRect.x, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.1f, s_titleRect.width, s_fPopupRectHeightPadded * 0.1f);
+			    s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + 0.05f * s_fPopupRectHeightPadded, s_titleRect.width, s_messageFullRect.yMax - (s_messageLeftRect.yMax + s_fPopupRectHeightPadded * 0.05f));
 			    s_messageRightRect = new Rect();
 			    break;
 		    case PopupType.ACHIEVEMENT:
-			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.175f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.01f, s_nPopupRectHeightPadded * 0.35f, s_nPopupRectHeightPadded * 0.35f);
-			    s_messageRightRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + s_nPopupRectHeightPadded * 0.01f, s_titleRect.width, s_nPopupRectHeightPadded * 0.12f);
-			    s_messageRect = new Rect(s_titleRect.x, s_messageRightRect.yMax, s_titleRect.width, s_nPopupRectHeightPadded * 0.4f);
+			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.175f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.01f, s_fPopupRectHeightPadded * 0.35f, s_fPopupRectHeightPadded * 0.35f);
+			    s_messageRightRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + s_fPopupRectHeightPadded * 0.01f, s_titleRect.width, s_fPopupRectHeightPadded * 0.12f);
+			    s_messageRect = new Rect(s_titleRect.x, s_messageRightRect.yMax, s_titleRect.width, s_fPopupRectHeightPadded * 0.4f);
 			    break;
 		    case PopupType.IMAGE_AND_TEXT:
-			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.15f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
-			    s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_titleRect.width, s_messageFullRect.yMax - (s_messageLeftRect.yMax + s_nPopupRectHeightPadded * 0.05f));
+			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.15f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
+			    s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_titleRect.width, s_messageFullRect.yMax - (s_messageLeftRect.yMax + s_fPopupRectHeightPadded * 0.05f));
                 s_messageRightRect = new Rect();
                 break;
 		    case PopupType.IMAGES_AND_TEXT:
-			    s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.35f * s_nPopupRectHeightPadded, s_titleRect.width, s_nPopupRectHeightPadded * 0.6f);
-			    s_messageRightRect = new Rect(s_titleRect.center.x + s_nPopupRectHeightPadded * 0.04f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
-			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.34f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
+			    s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.35f * s_fPopupRectHeightPadded, s_titleRect.width, s_fPopupRectHeightPadded * 0.6f);
+			    s_messageRightRect = new Rect(s_titleRect.center.x + s_fPopupRectHeightPadded * 0.04f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
+			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.34f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
                 break;
 		    case PopupType.IMAGE_AND_PRICE:
-			    s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.35f * s_nPopupRectHeightPadded, s_titleRect.width, s_nPopupRectHeightPadded * 0.6f);
+			    s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.35f * s_fPopupRectHeightPadded, s_titleRect.width, s_fPopupRectHeightPadded * 0.6f);
 
-			    s_messageRightRect = s_bAdjustPriceSize ? new Rect(s_titleRect.center.x, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.4f, s_nPopupRectHeightPadded * 0.3f) : new Rect(s_titleRect.center.x + s_nPopupRectHeightPadded * 0.04f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
-			    s_messageLeftRect = s_bAdjustPriceSize ? new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.4f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f) : new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.34f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
+			    s_messageRightRect = s_bAdjustPriceSize ? new Rect(s_titleRect.center.x, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.4f, s_fPopupRectHeightPadded * 0.3f) : new Rect(s_titleRect.center.x + s_fPopupRectHeightPadded * 0.04f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
+			    s_messageLeftRect = s_bAdjustPriceSize ? new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.4f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f) : new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.34f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
 
                 break;
 		    case PopupType.TEXT_AND_PRICE:
-                s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.25f * s_nPopupRectHeightPadded, s_titleRect.width, s_nPopupRectHeightPadded * 0.6f);
+                s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.25f * s_fPopupRectHeightPadded, s_titleRect.width, s_fPopupRectHeightPadded * 0.6f);
 
-                s_messageRightRect = s_bAdjustPriceSize ? new Rect(s_titleRect.center.x - 0.3f * s_nPopupRectHeightPadded, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.06f, s_nPopupRectHeightPadded * 0.6f, s_nPopupRectHeightPadded * 0.3f) : new Rect(s_titleRect.center.x - 0.3f * s_nPopupRectHeightPadded, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.06f, s_nPopupRectHeightPadded * 0.6f, s_nPopupRectHeightPadded * 0.3f);
-                s_messageLeftRect = s_bAdjustPriceSize ? new Rect(s_titleRect.center.x - 0.2f * s_nPopupRectHeightPadded * 0.4f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.12f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f) : new Rect(s_titleRect.center.x - 0.2f * s_nPopupRectHeightPadded * 0.4f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.12f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
+                s_messageRightRect = s_bAdjustPriceSize ? new Rect(s_titleRect.center.x - 0.3f * s_fPopupRectHeightPadded, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.06f, s_fPopupRectHeightPadded * 0.6f, s_fPopupRectHeightPadded * 0.3f) : new Rect(s_titleRect.center.x - 0.3f * s_fPopupRectHeightPadded, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.06f, s_fPopupRectHeightPadded * 0.6f, s_fPopupRectHeightPadded * 0.3f);
+                s_messageLeftRect = s_bAdjustPriceSize ? new Rect(s_titleRect.center.x - 0.2f * s_fPopupRectHeightPadded * 0.4f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.12f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f) : new Rect(s_titleRect.center.x - 0.2f * s_fPopupRectHeightPadded * 0.4f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.12f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
                 break;
 		    case PopupType.ONLY_IMAGE:
 			    s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax, s_titleRect.width, s_messageFullRect.yMax - s_titleRect.yMax);
                 s_messageRightRect = s_messageLeftRect = new Rect();
                 break;
 		    case PopupType.ONLY_TEXT:
-                s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.1f * s_nPopupRectHeightPadded, s_titleRect.width, s_messageFullRect.yMax - s_titleRect.yMax);
+                s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.1f * s_fPopupRectHeightPadded, s_titleRect.width, s_messageFullRect.yMax - s_titleRect.yMax);
 			    s_messageRightRect = s_messageLeftRect = new Rect();
 			    break;
 		    case PopupType.FUNNY_TEXTS:
 			    s_nTitleFontSize = (int)(1.5f * s_nTitleFontSize);
-			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.3f, s_titleRect.yMax, s_nPopupRectHeightPadded * 0.6f, s_nPopupRectHeightPadded * 0.6f);
-			    s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax - s_nPopupRectHeightPadded * 0.05f, s_titleRect.width, s_popupRect.yMax - s_messageLeftRect.yMax);
+			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.3f, s_titleRect.yMax, s_fPopupRectHeightPadded * 0.6f, s_fPopupRectHeightPadded * 0.6f);
+			    s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax - s_fPopupRectHeightPadded * 0.05f, s_titleRect.width, s_popupRect.yMax - s_messageLeftRect.yMax);
 			    s_messageRightRect = new Rect();
 			    break;
 		    case PopupType.THEME_POPUP:
-			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.25f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.5f, s_nPopupRectHeightPadded * 0.5f);
-			    s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_titleRect.width, s_messageFullRect.yMax - (s_messageLeftRect.yMax + s_nPopupRectHeightPadded * 0.05f));
+			    s_messageLeftRect = new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.25f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.5f, s_fPopupRectHeightPadded * 0.5f);
+			    s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_titleRect.width, s_messageFullRect.yMax - (s_messageLeftRect.yMax + s_fPopupRectHeightPadded * 0.05f));
 			    s_messageRightRect = new Rect();
 			    break;
             case PopupType.DEFAULT:
-                s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.35f * s_nPopupRectHeightPadded, s_titleRect.width, s_nPopupRectHeightPadded * 0.6f);
-                s_messageRightRect = new Rect(s_titleRect.center.x, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
-                s_messageLeftRect = new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.3f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.05f, s_nPopupRectHeightPadded * 0.3f, s_nPopupRectHeightPadded * 0.3f);
+                s_messageRect = new Rect(s_titleRect.x, s_titleRect.yMax + 0.35f * s_fPopupRectHeightPadded, s_titleRect.width, s_fPopupRectHeightPadded * 0.6f);
+                s_messageRightRect = new Rect(s_titleRect.center.x, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
+                s_messageLeftRect = new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.3f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.05f, s_fPopupRectHeightPadded * 0.3f, s_fPopupRectHeightPadded * 0.3f);
                 break;
             case PopupType.TIMED:
                 s_nTitleFontSize = 2 * s_nTitleFontSize;
 
                 s_titleRect = new Rect(s_titleRect.x, s_titleRect.y, s_titleRect.width, 2.3f * s_titleRect.height);
                 float xOffset = (s_singleRect.y - s_titleRect.yMax) * 0.8f;
-                s_messageLeftRect = new Rect(s_titleRect.center.x - xOffset * 0.5f, s_titleRect.yMax + 0.01f * s_nPopupRectHeightPadded, xOffset, xOffset);
+                s_messageLeftRect = new Rect(s_titleRect.center.x - xOffset * 0.5f, s_titleRect.yMax + 0.01f * s_fPopupRectHeightPadded, xOffset, xOffset);
                 s_messageRightRect = new Rect();
                 s_messageRect = new Rect();
 
@@ -959,17 +959,17 @@ public class PopupManager : MonoBehaviour
                 break;
             case PopupType.SPECIAL_BUY:
                 s_titleRect = new Rect(s_titleRect.x, s_titleRect.y - Screen.height * 0.06f, s_titleRect.width, s_titleRect.height);
-                s_messageRect = new Rect(s_titleRect.x, s_titleRect.y + s_nPopupRectHeightPadded * 0.15f, s_titleRect.width, s_titleRect.height);
-                s_messageLeftRect = new Rect(s_messageRect.center.x - s_nPopupRectHeightPadded * 0.2f, s_messageRect.yMax, s_nPopupRectHeightPadded * 0.4f, s_nPopupRectHeightPadded * 0.4f);
-                s_messageRightRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax, s_titleRect.width, s_nPopupRectHeightPadded * 0.3f);
+                s_messageRect = new Rect(s_titleRect.x, s_titleRect.y + s_fPopupRectHeightPadded * 0.15f, s_titleRect.width, s_titleRect.height);
+                s_messageLeftRect = new Rect(s_messageRect.center.x - s_fPopupRectHeightPadded * 0.2f, s_messageRect.yMax, s_fPopupRectHeightPadded * 0.4f, s_fPopupRectHeightPadded * 0.4f);
+                s_messageRightRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax, s_titleRect.width, s_fPopupRectHeightPadded * 0.3f);
 
                 break;
 
             case PopupType.SPECIAL_BUY2:
-                s_titleRect = new Rect(s_titleRect.x, s_titleRect.y + 0.1f * s_nPopupRectHeightPadded, s_titleRect.width, s_titleRect.height);
-                s_messageLeftRect = new Rect(s_titleRect.center.x - s_nPopupRectHeightPadded * 0.2f, s_titleRect.yMax + s_nPopupRectHeightPadded * 0.01f, s_nPopupRectHeightPadded * 0.4f, s_nPopupRectHeightPadded * 0.4f);
+                s_titleRect = new Rect(s_titleRect.x, s_titleRect.y + 0.1f * s_fPopupRectHeightPadded, s_titleRect.width, s_titleRect.height);
+                s_messageLeftRect = new Rect(s_titleRect.center.x - s_fPopupRectHeightPadded * 0.2f, s_titleRect.yMax + s_fPopupRectHeightPadded * 0.01f, s_fPopupRectHeightPadded * 0.4f, s_fPopupRectHeightPadded * 0.4f);
                 s_messageRightRect = new Rect();
-                s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + s_nPopupRectHeightPadded * 0.01f, s_titleRect.width, s_nPopupRectHeightPadded * 0.3f);
+                s_messageRect = new Rect(s_titleRect.x, s_messageLeftRect.yMax + s_fPopupRectHeightPadded * 0.01f, s_titleRect.width, s_fPopupRectHeightPadded * 0.3f);
 
                 break;
         }
@@ -1042,7 +1042,7 @@ public class PopupManager : MonoBehaviour
             style.contentOffset = new Vector2(0, (int)(-0.05f * fontSize));
         }
         
-        if (s_objType == PopupType.TEXT_AND_PRICE)
+        if (s_popupType == PopupType.TEXT_AND_PRICE)
         {
             fontSize = fontSize * 1.3f;
         }
