@@ -180,9 +180,9 @@ public class CarouselItem : MonoBehaviour
 		return result;
 	}
 
-	protected int GetTitleFontSize(string stringArgument)
+	protected int GetTitleFontSize(string title)
 	{
-		return (int)(TITLE_FONT_SIZE * (TITLE_LENGTH_THRESHOLD / ((float)stringArgument.Length)));
+		return (int)(TITLE_FONT_SIZE * (TITLE_LENGTH_THRESHOLD / ((float)title.Length)));
 	}
 
 	private void Shine()

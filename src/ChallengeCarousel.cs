@@ -13,14 +13,14 @@ public class ChallengeCarousel : BaseCarousel
 
     public void Start()
     {
-        var arr = ChallengeManager.GetInstance().GetChallenges().Values;
-        foreach(Challenge challenge in arr)
+        var challenges = ChallengeManager.GetInstance().GetChallenges().Values;
+        foreach(Challenge challenge in challenges)
         {
             if(challenge.Completed)
                 m_nIndex = challenge.Index + 1; //index starts from 0
             AddItem(challenge.Title, challenge);
         }
-        m_nIndex = Mathf.Clamp(m_nIndex, 0, arr.Count - 1);
+        m_nIndex = Mathf.Clamp(m_nIndex, 0, challenges.Count - 1);
         UserManager.NewGame = false;
         OverlayManager.GetInstance().SetVisible(true);
         base.Start();
