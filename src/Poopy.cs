@@ -8,7 +8,6 @@ public class Poopy : MonoBehaviour {
     private const float JUMP_UNIT = 1500;
     private const float JUMP_ANGLE = 40;
     private const float MAX_JUMP_AMPLITUDE = 50;
-    private const float ALPHA_OFFSET = 0.4f;
 
     private const int STANDARD_DURATION = 70;
     
